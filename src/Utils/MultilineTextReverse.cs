@@ -1,0 +1,33 @@
+using UnityEngine;
+using UnityEngine.UI;
+using PRIVIVEX.Feeds;
+using SimpleJSON;
+using System.Collections.Generic;
+using System;
+using PRIVIVEX.RealListViewSystem;
+using System.Linq;
+
+namespace PRIVIVEX.Utils {
+/// <summary>
+/// Splits the text on spaces and reverses the words in groups of about
+/// numberOfAlphabetsInSingleLine characters, for right-to-left display.
+/// </summary>
+public class MultilineTextReverse : MonoBehaviour {
+  public Text myText;
+  public int numberOfAlphabetsInSingleLine= 20;
+  private string individualLine = string.Empty;
+	void Start () {
+    List<string> alphabets = myText.text.Split(' ').ToList();
+    foreach(string alphabet in alphabets) {
+        // The check runs before a word is added, so a line can exceed the limit by one word.
+        if(individualLine.Length >= numberOfAlphabetsInSingleLine) {
+            // New lines are appended to the existing text, and the last partial line is never
+            // written.
+            myText.text += HebrewUtils.ReverseString(individualLine) + "\n";
+            individualLine= string.Empty;
+        }
+        individualLine += alphabet + " ";
+    }
+	}
+}
+}

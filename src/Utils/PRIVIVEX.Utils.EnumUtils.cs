@@ -1,0 +1,41 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace PRIVIVEX.Utils
+{
+    public static class EnumUtils
+    {   
+      public static IDictionary<string, int> ToNamesDictionary<K>()
+      {
+        // Maps each member name to its value. Cast<int> needs an int-based enum, or it throws
+        // InvalidCastException.
+        var keyToItem = Enum.GetValues(typeof(K)).Cast<int>()
+          .ToDictionary(interval => Enum.GetName(typeof(K), interval));
+
+        return keyToItem;
+      }
+
+        public static Dictionary<K,bool> ToBoolDictionary<K>(bool flag)
+        {
+            var dict = new Dictionary<K, bool>();
+      
+            foreach (K item in Enum.GetValues(typeof(K)))
+            {
+                dict[item] = flag;
+            }
+            return dict;
+        }
+
+        public static int MaxAsInt<T>()
+        {
+            // An enum with no members makes Max and Min throw InvalidOperationException.
+            return Enum.GetValues(typeof(T)).Cast<int>().Max();
+        }
+
+        public static int MinAsInt<T>()
+        {
+            return Enum.GetValues(typeof(T)).Cast<int>().Min();
+        }
+    }
+}
