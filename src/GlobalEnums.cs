@@ -2,6 +2,16 @@ using System;
 
 namespace PRIVIVEX
 {
+    public enum CALENDARSCENE { NONE, SELF, INTRO, HOME, RUNNER, SIMTOOL, AVATAR, EARNED_POWERUP, INTERNAL_TESTING_ONLY }
+
+    public enum MISSION { NONE, DAY, WEEK, MONTH, YEAR }
+
+    public enum POWERUP { NONE, FLASHLIGHT, JETPACK, SHOES, SHIELD, GOPRO }
+
+    public enum SIMTOOLMODE { NONE, SIMULATIONS, CALENDARTOOL }
+
+    public enum SIMULATIONMODE { NONE, PLAY, LEARN, QUIZ, QUIZ_RUNNER }
+
     public static class CalendarScene
     {
         public static CALENDARSCENE fromString(string sceneName)

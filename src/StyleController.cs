@@ -6,6 +6,7 @@ namespace PRIVIVEX
 {
 	namespace Character
 	{
+		using Avatar = Settings_Helper.Avatar;
 		/// <summary>
 		/// This class holds all the logic of styles that can be applied to the character.
 		/// </summary>

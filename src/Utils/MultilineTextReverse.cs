@@ -1,10 +1,8 @@
 using UnityEngine;
 using UnityEngine.UI;
-using PRIVIVEX.Feeds;
 using SimpleJSON;
 using System.Collections.Generic;
 using System;
-using PRIVIVEX.RealListViewSystem;
 using System.Linq;
 
 namespace PRIVIVEX.Utils {

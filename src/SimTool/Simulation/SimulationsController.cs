@@ -156,7 +156,7 @@ namespace PRIVIVEX.SimTool.Simulation {
 			Debug.LogFormat("GOT CLIP EVENT: {0}", dataString);
 
 			switch(characterType) {
-				case CharacterType.SPACE_KID:
+				case CharacterType.SPACEKID:
 					switch(dataString) {
 						case "sadFinished":
 							if(Globals.currentSimulationMode == SIMULATIONMODE.QUIZ_RUNNER) {

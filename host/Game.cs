@@ -1,0 +1,46 @@
+// Registers the game's scenes by the names the code loads, and reads what the screen holds.
+using System.Linq;
+using System.Text;
+using PRIVIVEX;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Host
+{
+	public static class Game
+	{
+		/// <summary>Registers every scene; the build order puts the loader first.</summary>
+		public static void Register()
+		{
+			EngineHost.RegisterScene(Globals.INTERNAL_SCENE_LOADER, Scenes.Loader.Build);
+			EngineHost.RegisterScene("INTRO", Scenes.Intro.Build);
+		}
+
+		/// <summary>Starts the game as the player does: the loader scene, then one frame.</summary>
+		public static void Start()
+		{
+			EngineHost.Reset();
+			Register();
+			EngineHost.LoadNow(Globals.INTERNAL_SCENE_LOADER);
+			EngineHost.Frame();
+		}
+
+		/// <summary>The scene's name and each active Text, Image and playing sound.</summary>
+		public static string Show()
+		{
+			var sb = new StringBuilder();
+			sb.AppendLine("scene " + EngineHost.SceneName);
+			foreach (var go in EngineHost.AllSceneObjects().Where(g => g.activeInHierarchy))
+			{
+				var text = go.GetComponent<Text>();
+				if (text != null && text.enabled) sb.AppendLine("  text  " + go.name + ": " + text.text.Replace("\n", "\\n"));
+				var image = go.GetComponent<Image>();
+				if (image != null && image.enabled)
+					sb.AppendLine("  image " + go.name + (image.sprite != null ? " [" + image.sprite.name + "]" : "") + (image.fillAmount < 1f ? " fill " + image.fillAmount.ToString("0.00") : ""));
+				var audio = go.GetComponent<AudioSource>();
+				if (audio != null && audio.isPlaying) sb.AppendLine("  sound " + go.name + ": " + audio.clip.name + " volume " + audio.volume.ToString("0.00"));
+			}
+			return sb.ToString();
+		}
+	}
+}

@@ -1,0 +1,78 @@
+// Stand-in for the Unity engine's physics: box and sphere colliders are overlap-tested each frame
+// to call OnTriggerEnter; no forces are simulated.
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public class Collider : Component
+	{
+		public bool enabled = true;
+		public bool isTrigger;
+		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
+		public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
+	}
+
+	public class BoxCollider : Collider
+	{
+		public Vector3 center;
+		public Vector3 size = Vector3.one;
+		public override Bounds bounds
+		{
+			get
+			{
+				var s = transform.lossyScale;
+				return new Bounds(transform.TransformPoint(center), new Vector3(Mathf.Abs(size.x * s.x), Mathf.Abs(size.y * s.y), Mathf.Abs(size.z * s.z)));
+			}
+		}
+	}
+
+	public class SphereCollider : Collider
+	{
+		public Vector3 center;
+		public float radius = 0.5f;
+		public override Bounds bounds
+		{
+			get
+			{
+				var s = transform.lossyScale;
+				float r = radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Max(Mathf.Abs(s.y), Mathf.Abs(s.z)));
+				return new Bounds(transform.TransformPoint(center), Vector3.one * 2 * r);
+			}
+		}
+	}
+
+	public class Rigidbody : Component
+	{
+		public bool isKinematic;
+		public bool useGravity = true;
+		public Vector3 velocity;
+	}
+
+	public static class Physics
+	{
+		static readonly HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
+
+		/// <summary>Calls OnTriggerEnter on both sides when a trigger starts to overlap a collider and one has a Rigidbody.</summary>
+		internal static void Step(List<GameObject> objects)
+		{
+			var colliders = objects.SelectMany(g => g.components.OfType<Collider>()).Where(c => c.enabled && !c.destroyed).ToList();
+			var now = new HashSet<(Collider, Collider)>();
+			for (int i = 0; i < colliders.Count; i++)
+				for (int j = i + 1; j < colliders.Count; j++)
+				{
+					Collider a = colliders[i], b = colliders[j];
+					if (!a.isTrigger && !b.isTrigger) continue;
+					if (a.attachedRigidbody == null && b.attachedRigidbody == null) continue;
+					if (a.transform.root == b.transform.root && a.attachedRigidbody == b.attachedRigidbody) continue;
+					if (!a.bounds.Intersects(b.bounds)) continue;
+					now.Add((a, b));
+					if (touching.Contains((a, b))) continue;
+					foreach (var mb in a.gameObject.components.OfType<MonoBehaviour>().ToList()) if (mb.isActiveAndEnabled) Messages.Send(mb, "OnTriggerEnter", b);
+					foreach (var mb in b.gameObject.components.OfType<MonoBehaviour>().ToList()) if (mb.isActiveAndEnabled) Messages.Send(mb, "OnTriggerEnter", a);
+				}
+			touching.Clear();
+			touching.UnionWith(now);
+		}
+	}
+}
