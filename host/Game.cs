@@ -14,6 +14,7 @@ namespace Host
 		{
 			EngineHost.RegisterScene(Globals.INTERNAL_SCENE_LOADER, Scenes.Loader.Build);
 			EngineHost.RegisterScene("INTRO", Scenes.Intro.Build);
+			EngineHost.RegisterScene("HOME", Scenes.Home.Build);
 		}
 
 		/// <summary>Starts the game as the player does: the loader scene, then one frame.</summary>

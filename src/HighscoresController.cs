@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using SimpleJSON;
 using PRIVIVEX.Utils;
 using PRIVIVEX.Api;
-using PRIVIVEX.Auth;
 
 /// <summary>
 /// Updates a scroll view containing scores. This should handle users being unlogged-in etc.

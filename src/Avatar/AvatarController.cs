@@ -6,7 +6,7 @@ using PRIVIVEX.Api;
 using PRIVIVEX.Character;
 using PRIVIVEX.InputProcessor;
 using PRIVIVEX.Utils;
-using PRIVIVEX.Settings_Helper.Avatar;
+using static PRIVIVEX.Settings_Helper.Avatar;
 using PRIVIVEX.Interactions;
 using UnityEngine.Analytics;
 using PRIVIVEX.Settings_Helper;

@@ -1,6 +1,6 @@
 using UnityEngine;
 using PRIVIVEX.Interactions;
-using PRIVIVEX.Settings_Helper.Avatar;
+using static PRIVIVEX.Settings_Helper.Avatar;
 
 namespace PRIVIVEX.Avatar {
 /// <summary>

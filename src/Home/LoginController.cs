@@ -142,7 +142,7 @@ namespace PRIVIVEX.Home
             SetPhase(LoginPhase.WAITING);
             // Keeps the app running while the user is in the browser so the reply is not missed.
             Application.runInBackground = true;
-            if(homeController.systemMode == SYSTEM_MODE.MOBILE)
+            if(homeController.systemMode == HomeController.SYSTEM_MODE.MOBILE)
             {
                 Application.OpenURL("https://portal.example/" + prefix + "/app");
             } else {

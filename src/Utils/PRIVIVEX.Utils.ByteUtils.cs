@@ -7,7 +7,7 @@ namespace PRIVIVEX.Utils
   {
       private static readonly char[] base64Padding = { '=' };
 
-      public static string ToHexString(byte[] arr)
+      public static string ToHexString(this byte[] arr)
       {
           StringBuilder sb = new StringBuilder();
 
@@ -20,12 +20,12 @@ namespace PRIVIVEX.Utils
           return sb.ToString();
       }
 
-      public static string ToRegularString(byte[] bytes)
+      public static string ToRegularString(this byte[] bytes)
       {
           return Encoding.UTF8.GetString(bytes);
       }
 
-      public static byte[] FromRegularString(string str)
+      public static byte[] FromRegularString(this string str)
       {
           return Encoding.UTF8.GetBytes(str);
       }
@@ -35,7 +35,7 @@ namespace PRIVIVEX.Utils
       /// 2 or 3 mod 4 gets padding added; a length of 1 mod 4 is invalid and throws
       /// FormatException.
       /// </summary>
-      public static byte[] Base64Decode(string data)
+      public static byte[] Base64Decode(this string data)
       {
           string incoming = data
               .Replace('_', '/')
@@ -102,7 +102,7 @@ namespace PRIVIVEX.Utils
           return output;
       }
 
-      public static bool CheckEqual(byte[] a, byte[] b)
+      public static bool CheckEqual(this byte[] a, byte[] b)
       {
           // Returns at the first differing byte. Both arrays must be non-null.
           if (a.Length != b.Length)

@@ -11,6 +11,32 @@ namespace UnityEngine
 		public bool isTrigger;
 		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 		public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
+
+		/// <summary>The ray against the collider's world bounds.</summary>
+		public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
+		{
+			hitInfo = new RaycastHit();
+			var b = bounds;
+			float tmin = 0f, tmax = maxDistance;
+			for (int i = 0; i < 3; i++)
+			{
+				float o = ray.origin[i], d = ray.direction[i], lo = b.min[i], hi = b.max[i];
+				if (Mathf.Abs(d) < 1e-9f) { if (o < lo || o > hi) return false; continue; }
+				float t1 = (lo - o) / d, t2 = (hi - o) / d;
+				if (t1 > t2) { var t = t1; t1 = t2; t2 = t; }
+				tmin = Mathf.Max(tmin, t1); tmax = Mathf.Min(tmax, t2);
+				if (tmin > tmax) return false;
+			}
+			hitInfo = new RaycastHit { point = ray.GetPoint(tmin), distance = tmin, collider = this };
+			return true;
+		}
+	}
+
+	public struct RaycastHit
+	{
+		public Vector3 point;
+		public float distance;
+		public Collider collider;
 	}
 
 	public class BoxCollider : Collider

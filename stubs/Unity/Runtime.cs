@@ -60,7 +60,6 @@ namespace UnityEngine
 		internal static void Reset() { down.Clear(); pressed.Clear(); mouseFeed.Clear(); mouseHeld = mouseDown = mouseUp = false; mouse = Vector2.zero; }
 		internal static void Press(KeyCode key) { pressed.Enqueue(key); }
 		internal static void Mouse(Vector2 pos, bool held) { mouseFeed.Enqueue((pos, held)); }
-		internal static bool Idle { get { return pressed.Count == 0 && mouseFeed.Count == 0; } }
 
 		internal static void BeginFrame()
 		{
@@ -133,13 +132,9 @@ namespace UnityEngine
 		public static void OpenURL(string url)
 		{
 			Debug.Log("Browser opens " + url);
-			Task.Run(async () =>
+			Task.Run(() =>
 			{
-				try
-				{
-					var reply = await Web.Send(url, null, null);
-					Debug.Log("Browser shows " + reply.finalUrl + " (" + reply.status + ")");
-				}
+				try { Debug.Log("Browser shows " + Web.Browse(url)); }
 				catch (Exception e) { Debug.Log("Browser could not open " + url + ": " + e.Message); }
 			});
 		}
@@ -226,7 +221,32 @@ namespace UnityEngine
 			return target.TrimEnd('/') + uri.PathAndQuery;
 		}
 
-		internal class Reply { public int status; public string reason; public byte[] body; public Dictionary<string, string> headers; public string finalUrl; }
+		/// <summary>
+		/// A browser's GET: plain HTTP/1.0 over a socket, lenient about line ends as browsers are;
+		/// follows redirects and returns the last page's address and status line.
+		/// </summary>
+		internal static string Browse(string url)
+		{
+			for (int hop = 0; hop < 10; hop++)
+			{
+				var uri = new Uri(Rewrite(url));
+				string reply;
+				using (var client = new System.Net.Sockets.TcpClient(uri.Host, uri.Port))
+				using (var stream = client.GetStream())
+				{
+					var request = Encoding.ASCII.GetBytes("GET " + uri.PathAndQuery + " HTTP/1.0\r\nHost: " + uri.Authority + "\r\n\r\n");
+					stream.Write(request, 0, request.Length);
+					using (var reader = new StreamReader(stream, Encoding.UTF8)) reply = reader.ReadToEnd();
+				}
+				var lines = reply.Replace("\r", "").Split('\n');
+				var location = lines.TakeWhile(l => l != "").FirstOrDefault(l => l.StartsWith("Location:", StringComparison.OrdinalIgnoreCase));
+				if (location == null || !lines[0].Contains(" 30")) return url + " (" + lines[0] + ")";
+				url = new Uri(new Uri(url), location.Substring(9).Trim()).ToString();
+			}
+			return url + " (too many redirects)";
+		}
+
+		internal class Reply { public int status; public string reason; public byte[] body; public Dictionary<string, string> headers; }
 
 		internal static async Task<Reply> Send(string url, byte[] post, Dictionary<string, string> headers)
 		{
@@ -248,7 +268,7 @@ namespace UnityEngine
 					post = null;
 					continue;
 				}
-				var reply = new Reply { status = code, reason = res.ReasonPhrase, body = await res.Content.ReadAsByteArrayAsync(), finalUrl = url, headers = new Dictionary<string, string>() };
+				var reply = new Reply { status = code, reason = res.ReasonPhrase, body = await res.Content.ReadAsByteArrayAsync(), headers = new Dictionary<string, string>() };
 				foreach (var h in res.Headers.Concat(res.Content.Headers)) reply.headers[h.Key.ToUpperInvariant()] = string.Join(",", h.Value);
 				return reply;
 			}

@@ -66,7 +66,7 @@ namespace UnityEngine.UI
 	}
 
 	/// <summary>Normalized positions go from 0 (content's start at the viewport's start) to 1 (its end), as in Unity.</summary>
-	public class ScrollRect : Behaviour, IEndDragHandler
+	public class ScrollRect : Behaviour, IDragHandler, IEndDragHandler
 	{
 		[Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
 		public RectTransform content;
@@ -92,6 +92,14 @@ namespace UnityEngine.UI
 		{
 			get { return new Vector2(0, verticalNormalizedPosition); }
 			set { verticalNormalizedPosition = value.y; }
+		}
+		/// <summary>Dragging up moves the content up, within its ends.</summary>
+		public virtual void OnDrag(PointerEventData eventData)
+		{
+			if (content == null) return;
+			float y = Mathf.Clamp(content.anchoredPosition.y + eventData.delta.y, 0, Hidden);
+			content.anchoredPosition = new Vector2(content.anchoredPosition.x, y);
+			onValueChanged.Invoke(normalizedPosition);
 		}
 		public virtual void OnEndDrag(PointerEventData eventData) { }
 	}

@@ -6,9 +6,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using DG.Tweening;
-using Vexe.Runtime;
 using UnityEngine.Events;
-using PRIVIVEX.Settings_Helper.Location;
+using static PRIVIVEX.Settings_Helper.Location;
 using SimpleJSON;
 
 #endregion

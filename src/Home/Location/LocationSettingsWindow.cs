@@ -7,11 +7,9 @@ using System.Collections.Generic;
 using System.Collections;
 using PRIVIVEX.Utils;
 using NodaTime;
-using cakeslice;
 using GeoTimeZone;
 using DG.Tweening;
-using Vexe.Runtime;
-using PRIVIVEX.Settings_Helper.Location;
+using static PRIVIVEX.Settings_Helper.Location;
 
 #endregion
 

@@ -5,11 +5,10 @@ using UnityEngine.Analytics;
 using UnityEngine.UI;
 using WPMF;
 using System;
-using PRIVIVEX.Settings_Helper.Location;
+using static PRIVIVEX.Settings_Helper.Location;
 using UnityEngine.Events;
 using GeoTimeZone;
 using DG.Tweening;
-using cakeslice;
 
 #endregion
 

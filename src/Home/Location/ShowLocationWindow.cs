@@ -3,7 +3,7 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 using PRIVIVEX.Settings_Helper;
-using PRIVIVEX.Settings_Helper.Location;
+using static PRIVIVEX.Settings_Helper.Location;
 using SimpleJSON;
 
 using DG.Tweening;
