@@ -38,5 +38,42 @@ namespace Tests
 		}
 
 		protected static string Do(string command) { return Commands.Run(command); }
+
+		/// <summary>Runs frames until the condition holds, at most the given game seconds.</summary>
+		protected static void RunUntil(System.Func<bool> done, float seconds = 10f)
+		{
+			for (float t = 0; t < seconds && !done(); t += EngineHost.FrameStep) EngineHost.Run(EngineHost.FrameStep);
+			Assert.True(done());
+		}
+
+		/// <summary>Starts the Services stand-in in this process once, and points the game's hosts at it.</summary>
+		protected static void UseServices()
+		{
+			lock (typeof(GameTest))
+			{
+				if (servicesUrl == null)
+				{
+					var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+					probe.Start();
+					servicesUrl = "http://127.0.0.1:" + ((System.Net.IPEndPoint)probe.LocalEndpoint).Port + "/";
+					probe.Stop();
+					new System.Threading.Thread(() => JiServices.Program.Main(new[] { servicesUrl })) { IsBackground = true }.Start();
+					System.Threading.Thread.Sleep(500);
+				}
+			}
+			System.Environment.SetEnvironmentVariable("JI_SERVICES_URL", servicesUrl);
+		}
+		static string servicesUrl;
+
+		/// <summary>Starts the game at the HOME scene, as the loader brings it up.</summary>
+		protected static void StartHome()
+		{
+			Globals.currentScene = CALENDARSCENE.HOME;
+			Game.Start();
+			RunUntilScene("HOME");
+		}
+
+		protected static bool Active(string name) { return Find(name) != null; }
+		protected static string TextOf(string name) { return Find(name).GetComponent<UnityEngine.UI.Text>().text; }
 	}
 }

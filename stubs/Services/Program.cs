@@ -234,10 +234,12 @@ namespace JiServices
 		{
 			var scores = Sorted().Skip(start).Take(PageSize)
 				.Select(s => new { dName = s.DName, score = s.Score, date = s.Date, cName = s.CName, cCode = s.CCode }).ToArray();
+			// startPos is the rank of the first row the client holds: a list page is appended to the
+			// rows already held from rank 1, while the rows around a new score start at their own rank.
 			if (myIndex.HasValue)
 				Send(ctx, 200, new { myIndex = myIndex.Value, startPos = start + 1, scores });
 			else
-				Send(ctx, 200, new { startPos = start + 1, scores });
+				Send(ctx, 200, new { startPos = 1, scores });
 		}
 
 		/// <summary>The client's rule (SimpleApiWindow.getSignature): HMAC-SHA256 of the UTF-8 message under a

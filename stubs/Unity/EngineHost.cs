@@ -70,7 +70,7 @@ namespace UnityEngine
 			lock (mainThreadQueue) mainThreadQueue.Clear();
 			Coroutines.Clear();
 			suspended = 0; pendingScene = null; pendingAsync = null; QuitRequested = false; SceneName = null;
-			Updated = null; SceneLoaded = null;
+			SceneLoaded = null;
 			Time.Reset(); Input.Reset();
 			wallStart = DateTime.UtcNow; wallFrames = 0;
 		}
