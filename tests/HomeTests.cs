@@ -53,6 +53,11 @@ namespace Tests
 			Assert.Equal(MISSION.WEEK, Globals.currentMission);
 			Assert.Equal(CALENDARSCENE.RUNNER, Globals.currentScene);
 			Assert.Equal(Globals.INTERNAL_SCENE_LOADER, EngineHost.SceneName);
+
+			StartHome();
+			Do("click MenuButton");
+			Do("click QuitButton");
+			Assert.True(EngineHost.QuitRequested);
 		}
 
 		[Fact]
