@@ -15,6 +15,7 @@ namespace Host
 			EngineHost.RegisterScene(Globals.INTERNAL_SCENE_LOADER, Scenes.Loader.Build);
 			EngineHost.RegisterScene("INTRO", Scenes.Intro.Build);
 			EngineHost.RegisterScene("HOME", Scenes.Home.Build);
+			EngineHost.RegisterScene("AVATAR", Scenes.Avatar.Build);
 		}
 
 		/// <summary>Starts the game as the player does: the loader scene, then one frame.</summary>

@@ -78,14 +78,7 @@ namespace Host.Scenes
 			home.avatar3d = Host.Build.Node("Avatar3D");
 			Kid.Create(home.avatar3d.transform, CharacterType.PLAYER);
 
-			// The API window.
-			var apiObject = Host.Build.UiNode("ApiWindow", canvas);
-			var api = Host.Build.Add<SimpleApiWindow>(apiObject);
-			api.container = Host.Build.UiNode("ApiContainer", apiObject.transform, false);
-			api.status = Host.Build.Label("ApiStatus", api.container.transform);
-			api.spinner = Host.Build.Picture("ApiSpinner", api.container.transform, "spinner").gameObject;
-			Host.Build.Button("ApiCloseButton", api.container.transform, api.Close, "Close");
-			home.JiApi = api;
+			var api = home.JiApi = ApiWindow(canvas);
 
 			// Overlays.
 			home.credits = Host.Build.Add<Credits>(Host.Build.UiNode("CreditsOverlay", canvas), c =>
@@ -109,6 +102,18 @@ namespace Host.Scenes
 			home.loginController = BuildLogin(canvas, home, api);
 			home.highscores = BuildHighscores(canvas, home, api);
 			home.locationSettings = BuildLocation(canvas, home, map);
+		}
+
+		/// <summary>The API window prefab: its status line, spinner and close button.</summary>
+		public static SimpleApiWindow ApiWindow(Transform canvas)
+		{
+			var apiObject = Host.Build.UiNode("ApiWindow", canvas);
+			var api = Host.Build.Add<SimpleApiWindow>(apiObject);
+			api.container = Host.Build.UiNode("ApiContainer", apiObject.transform, false);
+			api.status = Host.Build.Label("ApiStatus", api.container.transform);
+			api.spinner = Host.Build.Picture("ApiSpinner", api.container.transform, "spinner").gameObject;
+			Host.Build.Button("ApiCloseButton", api.container.transform, api.Close, "Close");
+			return api;
 		}
 
 		static LoginController BuildLogin(Transform canvas, HomeController home, SimpleApiWindow api)
