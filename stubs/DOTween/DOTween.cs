@@ -12,7 +12,7 @@ namespace DG.Tweening
 	public delegate void TweenCallback();
 	public delegate void TweenCallback<in T>(T value);
 
-	public enum Ease { Unset, Linear, InQuad, OutQuad, InOutQuad, OutExpo }
+	public enum Ease { Unset, Linear, InQuad, OutQuad, OutExpo }
 	public enum LoopType { Restart, Yoyo }
 	public enum RotateMode { Fast, FastBeyond360 }
 	public enum PathType { Linear, CatmullRom }
@@ -75,7 +75,6 @@ namespace DG.Tweening
 			{
 				case Ease.Linear: return t;
 				case Ease.InQuad: return t * t;
-				case Ease.InOutQuad: return t < 0.5f ? 2 * t * t : 1 - 2 * (1 - t) * (1 - t);
 				case Ease.OutExpo: return t >= 1f ? 1f : 1f - Mathf.Pow(2f, -10f * t);
 				default: return 1 - (1 - t) * (1 - t);
 			}

@@ -25,7 +25,6 @@ namespace UnityEngine
 		public float normalizedTime { get; internal set; }
 		public float length { get; internal set; }
 		public int fullPathHash { get { return Animator.StringToHash(name); } }
-		public int shortNameHash { get { return Animator.StringToHash(name); } }
 		public bool IsName(string n) { return name == n; }
 	}
 
@@ -91,10 +90,7 @@ namespace UnityEngine
 
 		public void SetTrigger(string name) { parameters[name] = true; if (states.Any(s => s.name == name)) { pending = name; pendingTime = 0; } }
 		public void ResetTrigger(string name) { parameters.Remove(name); }
-		public void SetBool(string name, bool value) { parameters[name] = value; }
-		public bool GetBool(string name) { return parameters.TryGetValue(name, out var v) && v is bool b && b; }
 		public void SetFloat(string name, float value) { parameters[name] = value; }
-		public void SetInteger(string name, int value) { parameters[name] = value; }
 
 		public void Play(string stateName) { Play(stateName, -1, 0f); }
 		public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }

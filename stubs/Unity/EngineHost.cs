@@ -79,7 +79,7 @@ namespace UnityEngine
 		public static void LoadNow(string name)
 		{
 			if (!scenes.TryGetValue(name, out var build)) throw new ArgumentException("Scene '" + name + "' is not registered");
-			foreach (var r in roots.ToList()) if (!r.keepOnLoad) DestroyNow(r);
+			foreach (var r in roots.ToList()) DestroyNow(r);
 			Coroutines.Clear();
 			SceneName = name;
 			Time.levelLoadTime = Time.time;
@@ -96,7 +96,6 @@ namespace UnityEngine
 		internal static void RegisterRoot(GameObject go) { if (!roots.Contains(go)) roots.Add(go); }
 		internal static void UnregisterRoot(GameObject go) { roots.Remove(go); }
 
-		public static IEnumerable<GameObject> Roots { get { return roots.ToList(); } }
 		public static List<GameObject> AllSceneObjects()
 		{
 			var all = new List<GameObject>();

@@ -20,7 +20,6 @@ namespace UnityEngine.Events
 		public void HostAddPersistentListener(Delegate listener) { persistent.Add(listener); }
 
 		public void RemoveAllListeners() { runtime.Clear(); }
-		public int GetPersistentEventCount() { return persistent.Count; }
 
 		protected void Add(Delegate d) { runtime.Add(d); }
 		protected void Remove(Delegate d) { runtime.Remove(d); persistent.Remove(d); }

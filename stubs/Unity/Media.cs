@@ -25,29 +25,25 @@ namespace UnityEngine
 		public float volume = 1f;
 		public float pitch = 1f;
 		public bool loop;
-		public bool mute;
 		public bool playOnAwake = true;
 		float startedAt = -1f;
 		void OnEnable() { if (playOnAwake && clip != null) Play(); }
-		float pausedAt = -1f;
 
-		float Elapsed { get { return pausedAt >= 0 ? pausedAt : (Time.time - startedAt) * Mathf.Abs(pitch); } }
+		float Elapsed { get { return (Time.time - startedAt) * Mathf.Abs(pitch); } }
 
 		public bool isPlaying
 		{
 			get
 			{
-				if (startedAt < 0 || pausedAt >= 0 || clip == null || !isActiveAndEnabled) return false;
+				if (startedAt < 0 || clip == null || !isActiveAndEnabled) return false;
 				return loop || Elapsed < clip.length;
 			}
 		}
 		public float time { get { return startedAt < 0 || clip == null ? 0 : loop ? Elapsed % Mathf.Max(clip.length, 1e-6f) : Mathf.Min(Elapsed, clip.length); } }
 		public int timeSamples { get { return clip == null ? 0 : (int)(time * clip.frequency); } }
 
-		public void Play() { startedAt = Time.time; pausedAt = -1f; }
-		public void Stop() { startedAt = -1f; pausedAt = -1f; }
-		public void Pause() { if (isPlaying) pausedAt = Elapsed; }
-		public void UnPause() { if (pausedAt >= 0) { startedAt = Time.time - pausedAt; pausedAt = -1f; } }
+		public void Play() { startedAt = Time.time; }
+		public void Stop() { startedAt = -1f; }
 		public void PlayOneShot(AudioClip oneShot) { Debug.Log("audio: one shot " + (oneShot == null ? "null" : oneShot.name)); }
 		public void PlayOneShot(AudioClip oneShot, float volumeScale) { PlayOneShot(oneShot); }
 	}
@@ -113,7 +109,6 @@ namespace UnityEngine
 
 	public class SkinnedMeshRenderer : Renderer
 	{
-		public Mesh sharedMesh;
 	}
 }
 

@@ -13,7 +13,6 @@ namespace UnityEngine
 		string _name;
 		internal bool destroyed;
 		public virtual string name { get { return _name; } set { _name = value; } }
-		public HideFlags hideFlags;
 
 		public int GetInstanceID() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
 		public override string ToString() { return name; }
@@ -37,11 +36,6 @@ namespace UnityEngine
 			EngineHost.ScheduleDestroy(obj, Time.time + t);
 		}
 		public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) EngineHost.DestroyNow(obj); }
-		public static void DontDestroyOnLoad(Object obj)
-		{
-			var go = obj as GameObject ?? (obj as Component)?.gameObject;
-			if (go != null) go.transform.root.gameObject.keepOnLoad = true;
-		}
 
 		public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Clone(original, null); }
 		public static T Instantiate<T>(T original, Transform parent) where T : Object { return Instantiate(original, parent, false); }
@@ -76,18 +70,13 @@ namespace UnityEngine
 		}
 	}
 
-	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 52, HideAndDontSave = 61 }
-
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-
-	public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
 
 	public class GameObject : Object
 	{
 		internal readonly List<Component> components = new List<Component>();
 		internal bool activeSelfFlag = true;
 		internal bool template;
-		internal bool keepOnLoad;
 		public string tag = "Untagged";
 		public int layer;
 
@@ -120,7 +109,6 @@ namespace UnityEngine
 				return activeSelfFlag && (p == null || p.gameObject.activeInHierarchy);
 			}
 		}
-		public bool isStatic;
 		public SceneManagement.Scene scene { get { return SceneManagement.SceneManager.GetActiveScene(); } }
 
 		public void SetActive(bool value)
@@ -190,21 +178,9 @@ namespace UnityEngine
 		{
 			return EngineHost.AllSceneObjects().FirstOrDefault(g => g.activeInHierarchy && g.name == name);
 		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
 		public static GameObject FindGameObjectWithTag(string tag)
 		{
 			return EngineHost.AllSceneObjects().FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
-		}
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			return EngineHost.AllSceneObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
-		}
-		public static GameObject CreatePrimitive(PrimitiveType type)
-		{
-			var go = new GameObject(type.ToString());
-			go.AddComponent<MeshRenderer>();
-			if (type == PrimitiveType.Sphere) go.AddComponent<SphereCollider>(); else go.AddComponent<BoxCollider>();
-			return go;
 		}
 	}
 
@@ -248,7 +224,6 @@ namespace UnityEngine
 
 	public class MonoBehaviour : Behaviour
 	{
-		public bool useGUILayout = true;
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Coroutines.Start(this, routine); }
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
@@ -261,12 +236,8 @@ namespace UnityEngine
 		public void StopCoroutine(Coroutine routine) { Coroutines.Stop(this, routine); }
 		public void StopCoroutine(IEnumerator routine) { Coroutines.Stop(this, routine); }
 		public void StopCoroutine(string methodName) { Coroutines.StopByName(this, methodName); }
-		public void StopAllCoroutines() { Coroutines.StopAll(this); }
 
 		public void Invoke(string methodName, float time) { Coroutines.Start(this, InvokeLater(methodName, time, -1f), methodName); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { Coroutines.Start(this, InvokeLater(methodName, time, repeatRate), methodName); }
-		public void CancelInvoke() { Coroutines.StopInvokes(this, null); }
-		public void CancelInvoke(string methodName) { Coroutines.StopInvokes(this, methodName); }
 		public bool IsInvoking(string methodName) { return Coroutines.IsInvoking(this, methodName); }
 		IEnumerator InvokeLater(string methodName, float time, float repeatRate)
 		{

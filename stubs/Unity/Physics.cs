@@ -70,8 +70,6 @@ namespace UnityEngine
 
 	public class Rigidbody : Component
 	{
-		public bool isKinematic;
-		public bool useGravity = true;
 		public Vector3 velocity;
 	}
 

@@ -15,10 +15,8 @@ namespace UnityEngine
 	{
 		public static float time { get; private set; }
 		public static float deltaTime { get; private set; }
-		public static float unscaledDeltaTime { get { return EngineHost.FrameStep; } }
 		public static float timeScale = 1f;
 		public static int frameCount { get; private set; }
-		public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
 		public static float realtimeSinceStartup { get { return (float)clock.Elapsed.TotalSeconds; } }
 		internal static float levelLoadTime;
 		static readonly System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
@@ -306,7 +304,6 @@ namespace UnityEngine
 		public string error { get { return done ? err : null; } }
 		public string text { get { return done ? Encoding.UTF8.GetString(body) : ""; } }
 		public byte[] bytes { get { return done ? body : new byte[0]; } }
-		public Dictionary<string, string> responseHeaders { get { return headers; } }
 		public void Dispose() { }
 	}
 
