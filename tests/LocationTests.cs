@@ -81,12 +81,16 @@ namespace Tests
 		[Fact]
 		public void TheStoredLocationGivesTheZmanimLocationAndPowerupsCanBeLockedAgain()
 		{
-			Settings.Location.SetGeo(new GeoSerialized { latitude = 40.71, longitude = -74.0, elevation = 10, tzId = "America/New_York", countryCode = "US", countryName = "United States" });
-			Settings.DeleteLocation();
+			var file = System.IO.Path.GetTempFileName();
+			Environment.SetEnvironmentVariable("JI_PLAYERPREFS", file);
 			PlayerPrefs.HostReload();
-			Assert.Null(Settings.Location.GetGeoSerialized());
 			Settings.Location.SetGeo(new GeoSerialized { latitude = 40.71, longitude = -74.0, elevation = 10, tzId = "America/New_York", countryCode = "US", countryName = "United States" });
-			var geo = Settings.Location.GetGeoLocation();
+			PlayerPrefs.HostReload();
+			Settings.DeleteSession();
+			Assert.Equal("United States", Settings.Location.GetGeoSerialized().countryName);
+			var geo = Settings.Location.GetGeoLocation(true);
+			Environment.SetEnvironmentVariable("JI_PLAYERPREFS", null);
+			PlayerPrefs.HostReload();
 			Assert.Equal(40.71, geo.Latitude, 5);
 			Assert.Equal("America/New_York", geo.TimeZone.GetId());
 			Assert.False(Settings.Location.inIsrael);
