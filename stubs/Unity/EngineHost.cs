@@ -25,7 +25,6 @@ namespace UnityEngine
 		static readonly List<string> sceneOrder = new List<string>();
 		static readonly Dictionary<string, Object> resources = new Dictionary<string, Object>();
 		static readonly List<(Object obj, float when)> destroyQueue = new List<(Object, float)>();
-		static readonly List<Action> mainThreadQueue = new List<Action>();
 		static int suspended;
 		static string pendingScene;
 		static AsyncOperation pendingAsync;
@@ -36,8 +35,6 @@ namespace UnityEngine
 		public static bool QuitRequested { get; internal set; }
 		/// <summary>Runs after the scripts' Update each frame (the tween engine hooks in here).</summary>
 		public static event Action Updated;
-		/// <summary>Runs whenever a scene has been built and awoken.</summary>
-		public static event Action<string> SceneLoaded;
 
 		public static void RegisterScene(string name, Action build) { if (!scenes.ContainsKey(name)) sceneOrder.Add(name); scenes[name] = build; }
 		public static void RegisterResource(string path, Object asset) { resources[path] = asset; }
@@ -59,18 +56,13 @@ namespace UnityEngine
 		/// <summary>The host's input feed: the mouse at a screen point, held or not, for the next frame.</summary>
 		public static void FeedMouse(Vector2 position, bool held) { Input.Mouse(position, held); }
 
-		/// <summary>Runs an action on the frame loop's thread at the start of the next frame.</summary>
-		public static void Post(Action action) { lock (mainThreadQueue) mainThreadQueue.Add(action); }
-
 		/// <summary>Clears everything: the scene, the registrations and time (each test starts anew).</summary>
 		public static void Reset()
 		{
 			foreach (var r in roots.ToList()) DestroyNow(r);
 			roots.Clear(); scenes.Clear(); sceneOrder.Clear(); resources.Clear(); destroyQueue.Clear();
-			lock (mainThreadQueue) mainThreadQueue.Clear();
 			Coroutines.Clear();
 			suspended = 0; pendingScene = null; pendingAsync = null; QuitRequested = false; SceneName = null;
-			SceneLoaded = null;
 			Time.Reset(); Input.Reset();
 			wallStart = DateTime.UtcNow; wallFrames = 0;
 		}
@@ -87,7 +79,6 @@ namespace UnityEngine
 			try { build(); }
 			finally { suspended--; }
 			foreach (var r in roots.ToList()) Awaken(r);
-			SceneLoaded?.Invoke(name);
 		}
 
 		internal static void RequestScene(string name) { pendingScene = name; }
@@ -197,9 +188,6 @@ namespace UnityEngine
 		/// <summary>Runs one frame of the player loop.</summary>
 		public static void Frame()
 		{
-			List<Action> posted;
-			lock (mainThreadQueue) { posted = mainThreadQueue.ToList(); mainThreadQueue.Clear(); }
-			foreach (var a in posted) a();
 			Input.BeginFrame();
 			var objects = AllSceneObjects().Where(g => g.activeInHierarchy).ToList();
 			var behaviours = objects.SelectMany(g => g.components.OfType<Behaviour>()).ToList();
@@ -238,7 +226,6 @@ namespace UnityEngine
 					LoadNow(op.sceneName);
 					op.progress = 1f;
 					op.isDone = true;
-					op.Complete();
 				}
 			}
 			if (pendingScene != null)
@@ -272,7 +259,7 @@ namespace UnityEngine
 
 		internal static void Clear() { running.Clear(); }
 
-		public static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string invokeName = null)
+		public static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
 		{
 			if (routine == null) return null;
 			if (!owner.gameObject.activeInHierarchy)
@@ -280,7 +267,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			var co = new Coroutine { owner = owner, root = routine, invokeName = invokeName };
+			var co = new Coroutine { owner = owner, root = routine };
 			co.stack.Push(routine);
 			running.Add(co);
 			Resume(co);
@@ -339,17 +326,8 @@ namespace UnityEngine
 		{
 			foreach (var co in running.Where(c => c.owner == owner && c.root == routine).ToList()) Finish(co);
 		}
-		public static void StopByName(MonoBehaviour owner, string name)
-		{
-			foreach (var co in running.Where(c => c.owner == owner && c.root.GetType().Name.Contains("<" + name + ">")).ToList()) Finish(co);
-		}
 		public static void StopAll(MonoBehaviour owner) { foreach (var co in running.Where(c => c.owner == owner).ToList()) Finish(co); }
 		public static void StopAllOn(GameObject go) { foreach (var co in running.Where(c => c.owner.gameObject == go).ToList()) Finish(co); }
-		public static void StopInvokes(MonoBehaviour owner, string name)
-		{
-			foreach (var co in running.Where(c => c.owner == owner && c.invokeName != null && (name == null || c.invokeName == name)).ToList()) Finish(co);
-		}
-		public static bool IsInvoking(MonoBehaviour owner, string name) { return running.Any(c => c.owner == owner && c.invokeName == name); }
 	}
 
 	/// <summary>What Unity's serializer leaves in a new component's fields.</summary>
@@ -406,18 +384,13 @@ namespace UnityEngine
 	{
 		public static Object Clone(Object original, Transform parent, bool worldPositionStays = false, bool setPose = false, Vector3 position = default(Vector3), Quaternion rotation = default(Quaternion))
 		{
-			if (!(original is GameObject) && !(original is Component))
-			{
-				var copy = (Object)CopyPlain(original, new Dictionary<object, object>());
-				copy.name = original.name + "(Clone)";
-				return copy;
-			}
 			var srcGo = original as GameObject ?? ((Component)original).gameObject;
 			var map = new Dictionary<object, object>();
 			var newGo = CopyTree(srcGo, map);
 			foreach (var pair in map.ToList())
 				if (pair.Key is Component sc && !(sc is Transform && !(sc is RectTransform))) CopyFields(sc, (Component)pair.Value, map);
 			newGo.name = srcGo.name + "(Clone)";
+			EngineHost.RegisterRoot(newGo);
 			var t = newGo.transform;
 			if (parent != null) t.SetParent(parent, worldPositionStays);
 			if (setPose) { t.position = position; t.rotation = rotation; }
@@ -448,8 +421,6 @@ namespace UnityEngine
 				cg.transform.parentRef = nt;
 				nt.children.Add(cg.transform);
 			}
-			EngineHost.RegisterRoot(go);
-			if (st.parentRef != null || true) { }
 			return go;
 		}
 
@@ -468,7 +439,7 @@ namespace UnityEngine
 			if (src is Behaviour sb) ((Behaviour)dst).enabledFlag = sb.enabledFlag;
 			foreach (var f in CopiedFields(src))
 				f.SetValue(dst, Map(f.GetValue(src), map));
-			if (src is Component && src.GetType().Assembly != typeof(Object).Assembly) Serializer.FillDefaults(dst);
+			Serializer.FillDefaults(dst);
 		}
 
 		static object Map(object v, Dictionary<object, object> map)
@@ -515,8 +486,7 @@ namespace UnityEngine
 			map[v] = n;
 			for (var tt = t; tt != null && tt != typeof(object); tt = tt.BaseType)
 				foreach (var f in tt.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					f.SetValue(n, tt.Assembly == typeof(Object).Assembly && typeof(Object).IsAssignableFrom(tt) ? f.GetValue(v) : Map(f.GetValue(v), map));
-			if (n is Object o) o.destroyed = false;
+					f.SetValue(n, Map(f.GetValue(v), map));
 			return n;
 		}
 	}

@@ -135,7 +135,6 @@ namespace UnityEngine
 
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
 		public Component GetComponent(Type type) { return components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed); }
-		public Component GetComponent(string type) { return components.FirstOrDefault(c => c.GetType().Name == type); }
 		public T[] GetComponents<T>() { return components.Where(c => c is T && !c.destroyed).Cast<T>().ToArray(); }
 		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
 		public T GetComponentInChildren<T>(bool includeInactive) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
@@ -174,14 +173,6 @@ namespace UnityEngine
 				Debug.LogError("SendMessage " + methodName + " has no receiver on " + name);
 		}
 
-		public static GameObject Find(string name)
-		{
-			return EngineHost.AllSceneObjects().FirstOrDefault(g => g.activeInHierarchy && g.name == name);
-		}
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			return EngineHost.AllSceneObjects().FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
-		}
 	}
 
 	public class Component : Object
@@ -226,31 +217,10 @@ namespace UnityEngine
 	{
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Coroutines.Start(this, routine); }
-		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-		public Coroutine StartCoroutine(string methodName, object value)
-		{
-			var m = Messages.Find(GetType(), methodName);
-			var args = m.GetParameters().Length == 0 ? null : new[] { value };
-			return StartCoroutine((IEnumerator)m.Invoke(this, args));
-		}
 		public void StopCoroutine(Coroutine routine) { Coroutines.Stop(this, routine); }
 		public void StopCoroutine(IEnumerator routine) { Coroutines.Stop(this, routine); }
-		public void StopCoroutine(string methodName) { Coroutines.StopByName(this, methodName); }
 
-		public void Invoke(string methodName, float time) { Coroutines.Start(this, InvokeLater(methodName, time, -1f), methodName); }
-		public bool IsInvoking(string methodName) { return Coroutines.IsInvoking(this, methodName); }
-		IEnumerator InvokeLater(string methodName, float time, float repeatRate)
-		{
-			yield return new WaitForSeconds(time);
-			Messages.Send(this, methodName, null);
-			while (repeatRate >= 0f)
-			{
-				yield return new WaitForSeconds(repeatRate);
-				Messages.Send(this, methodName, null);
-			}
-		}
 
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	public class ScriptableObject : Object

@@ -189,7 +189,6 @@ namespace UnityEngine
 		internal float until;
 		internal int lastFrame;
 		internal bool done;
-		internal string invokeName;
 	}
 
 	public class AsyncOperation : YieldInstruction
@@ -199,8 +198,6 @@ namespace UnityEngine
 		public bool isDone { get; internal set; }
 		public float progress { get; internal set; }
 		public bool allowSceneActivation = true;
-		public event Action<AsyncOperation> completed;
-		internal void Complete() { completed?.Invoke(this); }
 	}
 
 	/// <summary>Plain HTTP for WWW and the browser: the game's fixed hosts are sent to the Services stand-in.</summary>
