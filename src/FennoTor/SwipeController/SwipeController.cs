@@ -3,8 +3,9 @@ using UnityEngine;
 namespace FennoTor.SwipeController
 {
 	/// <summary>
-	/// Recognises a swipe from the mouse or touch press and release. The direction holds only for
-	/// the frame in which the swipe ends; a release close to the press is a tap.
+	/// Recognises a swipe from the press and release of the mouse, as which touches also arrive. The
+	/// direction holds only for the frame in which the swipe ends; a release close to the press is a
+	/// tap.
 	/// </summary>
 	public class SwipeController
 	{
