@@ -90,6 +90,11 @@ namespace Tests
 			Assert.True(((RectTransform)Find("Rocket").transform).anchoredPosition.y > -200);
 			RunUntil(() => !Active("LoginOverlay"), 3f);
 			Assert.True(Active("LocationOverlay"));
+
+			Find<HomeController>().showSettingsWindow("LOGIN");
+			Assert.Equal(string.Empty, Settings.UserInfo.Id);
+			Assert.Equal(string.Empty, Settings.Api.loginJwt);
+			Assert.True(Active("LoginInitial"));
 		}
 
 		[Fact]
