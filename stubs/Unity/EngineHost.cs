@@ -74,7 +74,6 @@ namespace UnityEngine
 			foreach (var r in roots.ToList()) DestroyNow(r);
 			Coroutines.Clear();
 			SceneName = name;
-			Time.levelLoadTime = Time.time;
 			suspended++;
 			try { build(); }
 			finally { suspended--; }
@@ -293,7 +292,6 @@ namespace UnityEngine
 				if (cur is IEnumerator nested) { co.stack.Push(nested); continue; }
 				co.waitingOn = cur;
 				if (cur is WaitForSeconds w) co.until = Time.time + w.seconds;
-				if (cur is WaitForSecondsRealtime wr) co.until = Time.realtimeSinceStartup + wr.seconds;
 				return;
 			}
 		}
@@ -304,7 +302,6 @@ namespace UnityEngine
 		{
 			var w = co.waitingOn;
 			if (w is WaitForSeconds) return Time.time >= co.until - 0.0001f;
-			if (w is WaitForSecondsRealtime) return Time.realtimeSinceStartup >= co.until;
 			if (w is CustomYieldInstruction c) return !c.keepWaiting;
 			if (w is AsyncOperation a) return a.isDone;
 			if (w is Coroutine other) return other.done;

@@ -17,11 +17,8 @@ namespace UnityEngine
 		public static float deltaTime { get; private set; }
 		public static float timeScale = 1f;
 		public static int frameCount { get; private set; }
-		public static float realtimeSinceStartup { get { return (float)clock.Elapsed.TotalSeconds; } }
-		internal static float levelLoadTime;
-		static readonly System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
 
-		internal static void Reset() { time = 0; deltaTime = 0; frameCount = 0; levelLoadTime = 0; timeScale = 1f; }
+		internal static void Reset() { time = 0; deltaTime = 0; frameCount = 0; timeScale = 1f; }
 		internal static void Advance(float step) { deltaTime = step * timeScale; time += deltaTime; frameCount++; }
 	}
 
@@ -163,14 +160,6 @@ namespace UnityEngine
 		internal readonly float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
-
-	public sealed class WaitForSecondsRealtime : YieldInstruction
-	{
-		internal readonly float seconds;
-		public WaitForSecondsRealtime(float seconds) { this.seconds = seconds; }
-	}
-
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
 
 	public abstract class CustomYieldInstruction : IEnumerator
 	{
