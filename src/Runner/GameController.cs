@@ -1,11 +1,9 @@
-using PRIVIVEX.UIAnimations;
 using PRIVIVEX.Utils;
 using UnityEngine;
 using PRIVIVEX.Character;
 using UnityEngine.UI;
 using PRIVIVEX.Runner.Mission;
 using PRIVIVEX.Runner.Character;
-using PRIVIVEX.Utils.JSONHelpers;
 using SimpleJSON;
 using System.Collections.Generic;
 using System.Linq;
@@ -19,8 +17,6 @@ using PRIVIVEX.Highscores;
 using PRIVIVEX.Runner.Countdown;
 using PRIVIVEX.Runner.Menu;
 using UnityEngine.Analytics;
-using PRIVIVEX.Runner.Audio.SoundSequence;
-using PRIVIVEX.SceneScripts;
 using UnityEngine.SceneManagement;
 
 namespace PRIVIVEX.Runner

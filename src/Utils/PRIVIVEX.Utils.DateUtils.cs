@@ -13,7 +13,7 @@ namespace PRIVIVEX.Utils
             return GetUnixEpochSeconds(DateTime.Now);
         }
 
-        public static long GetUnixEpochSeconds(DateTime dt)
+        public static long GetUnixEpochSeconds(this DateTime dt)
         {
             // ToUniversalTime treats a DateTime of unspecified kind as local time. The fraction of
             // a second is dropped.

@@ -67,7 +67,7 @@ namespace PRIVIVEX.Utils
             return new string(hebRepr_CharArray);
         }
 
-        public static string ReverseString(string s)
+        public static string ReverseString(this string s)
         {
             // This reverses UTF-16 chars one by one, and null input throws.
             char[] charArray = s.ToCharArray();

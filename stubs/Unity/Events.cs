@@ -9,6 +9,7 @@ namespace UnityEngine.Events
 	public delegate void UnityAction();
 	public delegate void UnityAction<T0>(T0 arg0);
 	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+	public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
 
 	[Serializable]
 	public abstract class UnityEventBase
@@ -55,5 +56,13 @@ namespace UnityEngine.Events
 		public void AddListener(UnityAction<T0, T1> call) { Add(call); }
 		public void RemoveListener(UnityAction<T0, T1> call) { Remove(call); }
 		public void Invoke(T0 arg0, T1 arg1) { foreach (var d in Snapshot<UnityAction<T0, T1>>()) d(arg0, arg1); }
+	}
+
+	[Serializable]
+	public abstract class UnityEvent<T0, T1, T2> : UnityEventBase
+	{
+		public void AddListener(UnityAction<T0, T1, T2> call) { Add(call); }
+		public void RemoveListener(UnityAction<T0, T1, T2> call) { Remove(call); }
+		public void Invoke(T0 arg0, T1 arg1, T2 arg2) { foreach (var d in Snapshot<UnityAction<T0, T1, T2>>()) d(arg0, arg1, arg2); }
 	}
 }

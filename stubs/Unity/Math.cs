@@ -175,6 +175,13 @@ namespace UnityEngine
 			return AngleAxis(angle, axis);
 		}
 
+		public void ToAngleAxis(out float angle, out Vector3 axis)
+		{
+			var q = w < 0 ? new Quaternion(-x, -y, -z, -w) : this;
+			angle = 2f * Mathf.Acos(Mathf.Clamp(q.w, -1f, 1f)) * Mathf.Rad2Deg;
+			float s = Mathf.Sqrt(Mathf.Max(0, 1f - q.w * q.w));
+			axis = s < 1e-6f ? Vector3.right : new Vector3(q.x / s, q.y / s, q.z / s);
+		}
 		public Vector3 eulerAngles
 		{
 			get
@@ -271,6 +278,7 @@ namespace UnityEngine
 		public Vector3 max { get { return center + extents; } }
 		public bool Contains(Vector3 p) { return p.x >= min.x && p.x <= max.x && p.y >= min.y && p.y <= max.y && p.z >= min.z && p.z <= max.z; }
 		public bool Intersects(Bounds o) { return min.x <= o.max.x && max.x >= o.min.x && min.y <= o.max.y && max.y >= o.min.y && min.z <= o.max.z && max.z >= o.min.z; }
+		public void Encapsulate(Bounds b) { Encapsulate(b.min); Encapsulate(b.max); }
 		public void Encapsulate(Vector3 p) { var mn = Vector3.Min(min, p); var mx = Vector3.Max(max, p); center = (mn + mx) * 0.5f; extents = (mx - mn) * 0.5f; }
 	}
 

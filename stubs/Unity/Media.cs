@@ -76,6 +76,9 @@ namespace UnityEngine
 		public Texture mainTexture;
 		public Material(Shader shader) { this.shader = shader; }
 		public Material(Material source) { name = source.name; color = source.color; shader = source.shader; mainTexture = source.mainTexture; }
+		readonly System.Collections.Generic.Dictionary<string, object> properties = new System.Collections.Generic.Dictionary<string, object>();
+		public void SetColor(string name, Color value) { properties[name] = value; }
+		public void SetFloat(string name, float value) { properties[name] = value; }
 	}
 
 	public class Mesh : Object { }
@@ -91,6 +94,19 @@ namespace UnityEngine
 		public bool enabled = true;
 		public Material sharedMaterial;
 		public Material[] sharedMaterials = new Material[0];
+		/// <summary>The box of the mesh in the object's own space; the host sets it (no meshes are loaded).</summary>
+		public Bounds localBounds = new Bounds(Vector3.zero, Vector3.one);
+		/// <summary>The world box around localBounds' corners as the transform places them.</summary>
+		public Bounds bounds
+		{
+			get
+			{
+				var b = new Bounds(transform.TransformPoint(localBounds.min), Vector3.zero);
+				for (int i = 1; i < 8; i++)
+					b.Encapsulate(transform.TransformPoint(new Vector3((i & 1) == 0 ? localBounds.min.x : localBounds.max.x, (i & 2) == 0 ? localBounds.min.y : localBounds.max.y, (i & 4) == 0 ? localBounds.min.z : localBounds.max.z)));
+				return b;
+			}
+		}
 		/// <summary>Reading material gives this renderer its own copy, as in Unity.</summary>
 		public Material material
 		{

@@ -151,6 +151,7 @@ namespace UnityEngine
 		public static void LogError(object message) { Write("error: ", message); }
 		public static void LogErrorFormat(string format, params object[] args) { Write("error: ", string.Format(format, args)); }
 		public static void LogException(Exception e) { Write("exception: ", e); }
+		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { Write("line: ", start + " to " + end + " " + color); }
 	}
 
 	public class YieldInstruction { }

@@ -28,8 +28,3 @@ namespace Zmanim.Utilities
 		}
 	}
 }
-
-// Callers import this namespace (using Zmanim.GeoLocation;) without using anything from it.
-namespace Zmanim.GeoLocation
-{
-}

@@ -52,7 +52,7 @@ namespace PRIVIVEX.Runner.Countdown
       {
         image.sprite = numbers[index++];
         gameController.soundController.Play(
-          (index == numbers.Length) ? SoundController.COUNTDOWN.GO : SoundController.COUNTDOWN.ONE);
+          (index == numbers.Length) ? SoundController.COUNTDOWN.GO : SoundController.COUNTDOWN.NUMBER);
         DOVirtual.DelayedCall(timePerSprite, DoCountdown);        
       }
     }

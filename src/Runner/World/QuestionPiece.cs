@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using PRIVIVEX.Runner.Questions;
-using TMPro;
 
 namespace PRIVIVEX.Runner.World
 {

@@ -1,6 +1,5 @@
 using PRIVIVEX.Runner;
 using PRIVIVEX.Runner.Character;
-using PRIVIVEX.Runner.Ramp;
 using PRIVIVEX.Utils;
 
 using DG.Tweening;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Zmanim.JewishCalendar;
-using Zmanim.GeoLocation;
 using PRIVIVEX.Utils;
 
 namespace PRIVIVEX.SimTool.CalendarTool {

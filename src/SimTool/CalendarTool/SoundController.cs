@@ -1,10 +1,7 @@
 using UnityEngine;
 
-using PRIVIVEX.Tween;
 using PRIVIVEX.Utils;
-using PRIVIVEX.ESP32Comm;
 using PRIVIVEX.SimTool.CalendarTool.Month;
-using PRIVIVEX.SimTool.CalendarTool.SpecialEvents;
 
 namespace PRIVIVEX.SimTool.CalendarTool
 {  

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using PRIVIVEX.Utils;
 using UnityEngine;
 using UnityEngine.Events;
-using PRIVIVEX.Utils.Graphics;
 using DG.Tweening;
 
 

@@ -6,10 +6,8 @@ using DG.Tweening;
 using UnityEngine.UI;
 
 using Zmanim.JewishCalendar;
-using PRIVIVEX.SettingsTool;
 using PRIVIVEX.Utils;
 
-using JsonFx.Json;
 
 using PRIVIVEX.SimTool;
 using PRIVIVEX.SimTool.CalendarTool;

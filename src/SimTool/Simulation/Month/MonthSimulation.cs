@@ -2,14 +2,22 @@ using PRIVIVEX.SimTool.Simulation.Month;
 using PRIVIVEX.SimTool.Simulation.Quiz;
 using System;
 using UnityEngine;
+using Zmanim.JewishCalendar;
 
 namespace PRIVIVEX.SimTool.Simulation.Month
 {
     /// <summary>
-    /// Month lesson: the day is the Moon's orbit angle scaled to a 30-day cycle.
+    /// Month lesson: the day is the Moon's orbit angle scaled to the days of today's Hebrew month.
     /// </summary>
     public class MonthSimulation : BaseSimulation
     {
+        [Serializable]
+        public class InitSettings
+        {
+            public string windowCounterLabel;
+            public string windowImageLabel;
+        }
+        public InitSettings initSettings;
         [Serializable]
         public class PhaseSettings
         {
@@ -21,23 +29,36 @@ namespace PRIVIVEX.SimTool.Simulation.Month
         }
 
         public PhaseSettings phaseSettings;
+        private int daysInMonth;
+        private int currentDay = 1;
 
         public override void ShowPhase(int _currentPhaseIndex, bool asFirstTime)
         {
             base.ShowPhase(_currentPhaseIndex, asFirstTime);
             if (asFirstTime)
             {
-                simulationsController.MonthOrbitMarker.SetActive(true);
-                // Music and the flag are set up only on first show, so moving between phases does
-                // not restart the music.
-                simulationsController.audioController.PlayMusic(Globals.appConfig.simulationSettings.studentVoice.musicClip);
-                showIsraelFlag();
+                simulationsController.MoonObject.SetActive(true);
+                simulationsController.EarthAxisMarker.SetActive(true);
+                simulationsController.MoonOrbitMarker.SetActive(true);
 
+                simulationsController.monthOrbit.allowTouch = true;
+                simulationsController.monthOrbit.enabled = true;
+
+                simulationsController.window.counterLabel.text = initSettings.windowCounterLabel;
+                simulationsController.window.imageLabel.sprite = null;
+
+                JewishCalendar jCal = new JewishCalendar();
+                JewishCalendar.JewishMonth currentMonth = jCal.GetJewishMonth(DateTime.Now);
+                daysInMonth = jCal.GetJewishDaysInMonth(jCal.GetYear(DateTime.Now),currentMonth);
+
+                int todayDayOfMonth = jCal.GetDayOfMonth(DateTime.Now);
+                float starteg = ((float)todayDayOfMonth/(float)daysInMonth)*360;
+
+                simulationsController.monthOrbit.RotateToAngle(starteg);
             }
-            // The PHASES values must be 0 and 4 so they line up with the numbered cases.
             switch (currentPhaseIndex)
             {
-                case (int)PHASES.TUTORIAL:
+                case 0:
                     {
                         currentPhase = new MonthPhase0(phaseSettings.phase0, this);
                         break;
@@ -57,8 +78,32 @@ namespace PRIVIVEX.SimTool.Simulation.Month
                         currentPhase = new MonthPhase3(phaseSettings.phase3, this);
                         break;
                     }
-                case (int)PHASES.BASIC_POSITION_QUIZ:
+                case 4:
                     {
+                        JewishCalendar jCal = new JewishCalendar();
+                        int todayDayOfMonth = jCal.GetDayOfMonth(DateTime.Now);
+
+                        //generate questions
+                        if ( todayDayOfMonth == 1 ) {
+                            phaseSettings.questionsPhase.questions[phaseSettings.questionsPhase.questionTodayMonthIndex].wrong[0].min = 2;
+                            phaseSettings.questionsPhase.questions[phaseSettings.questionsPhase.questionTodayMonthIndex].wrong[0].max = daysInMonth;
+                            phaseSettings.questionsPhase.questions[phaseSettings.questionsPhase.questionTodayMonthIndex].wrong[1].min = 0;
+                            phaseSettings.questionsPhase.questions[phaseSettings.questionsPhase.questionTodayMonthIndex].wrong[1].max = 0;
+                        } else if ( todayDayOfMonth == daysInMonth ) {
+                            phaseSettings.questionsPhase.questions[phaseSettings.questionsPhase.questionTodayMonthIndex].wrong[0].min = 1;
+                            phaseSettings.questionsPhase.questions[phaseSettings.questionsPhase.questionTodayMonthIndex].wrong[0].max = daysInMonth-1;
+                            phaseSettings.questionsPhase.questions[phaseSettings.questionsPhase.questionTodayMonthIndex].wrong[1].min = 0;
+                            phaseSettings.questionsPhase.questions[phaseSettings.questionsPhase.questionTodayMonthIndex].wrong[1].max = 0;
+                        } else {
+                            phaseSettings.questionsPhase.questions[phaseSettings.questionsPhase.questionTodayMonthIndex].wrong[0].min = 1;
+                            phaseSettings.questionsPhase.questions[phaseSettings.questionsPhase.questionTodayMonthIndex].wrong[0].max = todayDayOfMonth-1;
+                            phaseSettings.questionsPhase.questions[phaseSettings.questionsPhase.questionTodayMonthIndex].wrong[1].min = todayDayOfMonth+1;
+                            phaseSettings.questionsPhase.questions[phaseSettings.questionsPhase.questionTodayMonthIndex].wrong[1].max = daysInMonth;
+                        }
+
+                        phaseSettings.questionsPhase.questions[phaseSettings.questionsPhase.questionTodayMonthIndex].correct[0].min = todayDayOfMonth;
+                        phaseSettings.questionsPhase.questions[phaseSettings.questionsPhase.questionTodayMonthIndex].correct[0].max = todayDayOfMonth;
+
                         currentPhase = new MonthQuestionsPhase(phaseSettings.questionsPhase, this);
                         simulationsController.quizUI.state = QuizUI.STATE.INIT;
                         break;
@@ -68,28 +113,31 @@ namespace PRIVIVEX.SimTool.Simulation.Month
 
         public override int GetQuestionsPhase()
         {
-            return (int)PHASES.BASIC_POSITION_QUIZ;
+            return 4;
         }
 
         protected override void Update()
         {
             base.Update();
-            // The counter receives the rounded day, not a fractional value.
-            simulationsController.window.Show(getHour());
+            simulationsController.window.Show(getDay(), true);
         }
 
         public float getDay()
         {
-            // Maps 0 to 360 degrees onto 0 to 30 days, so 180 degrees gives 15.
-            return simulationsController.monthOrbit.GetCurrentAngle() / 360 * 30f;
+            float result = getPerc() * daysInMonth;
+            if (result < 1)
+                result = 1;
+            return result;
         }
 
-        /// <summary>
-        /// Despite its name this returns the rounded day.
-        /// </summary>
-        public float getHour()
+        float getPerc()
         {
-            return Mathf.RoundToInt(getDay());
+            float result = simulationsController.monthOrbit.GetCurrentAngle() / 360f;
+            if (result < 0)
+                result = 0;
+            if (result > 1)
+                result = 1;
+            return result;
         }
     }
 }

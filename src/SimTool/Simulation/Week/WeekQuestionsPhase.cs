@@ -1,7 +1,6 @@
 namespace PRIVIVEX.SimTool.Simulation.Week {
 	using System;
 	using Utils;
-	using Utils.Graphics;
 	using Events;
 	using UnityEngine;
 	using UnityEngine.Events;

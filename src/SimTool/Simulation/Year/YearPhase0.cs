@@ -3,7 +3,6 @@ namespace PRIVIVEX.SimTool.Simulation.Year {
 	using System;
 	
 	using Utils;
-	using Utils.Graphics;
 	using DG.Tweening;
 	using Zmanim.JewishCalendar;
 	

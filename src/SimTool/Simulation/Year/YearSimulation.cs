@@ -9,7 +9,6 @@ using PRIVIVEX.Helpers.EditorHelpers;
 
 namespace PRIVIVEX.SimTool.Simulation.Year {
 	
-	using PRIVIVEX.Utils.Graphics;
 	using UnityEngine;
 	
 	public class YearSimulation : BaseSimulation {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using DoozyUI;
 using Zmanim.JewishCalendar;
 
 namespace PRIVIVEX.SimTool.CalendarTool.Month.MonthPicker {

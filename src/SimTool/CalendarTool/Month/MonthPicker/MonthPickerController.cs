@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using UnityEngine.Analytics;
 using UnityEngine.Events;
 using PRIVIVEX.Utils;
-using PRIVIVEX.TownSim;
 using Zmanim.JewishCalendar;
 
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using UnityEngine;
-using DoozyUI;
 using PRIVIVEX.Utils;
 using Zmanim.JewishCalendar;
 
