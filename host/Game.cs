@@ -16,6 +16,7 @@ namespace Host
 			EngineHost.RegisterScene("INTRO", Scenes.Intro.Build);
 			EngineHost.RegisterScene("HOME", Scenes.Home.Build);
 			EngineHost.RegisterScene("AVATAR", Scenes.Avatar.Build);
+			EngineHost.RegisterScene("SIMTOOL", Scenes.SimTool.Build);
 		}
 
 		/// <summary>Starts the game as the player does: the loader scene, then one frame.</summary>
