@@ -16,6 +16,8 @@ namespace Host
 			EngineHost.RegisterScene("INTRO", Scenes.Intro.Build);
 			EngineHost.RegisterScene("HOME", Scenes.Home.Build);
 			EngineHost.RegisterScene("AVATAR", Scenes.Avatar.Build);
+			EngineHost.RegisterScene("RUNNER", Scenes.Runner.Build);
+			Scenes.Missions.Register();
 		}
 
 		/// <summary>Starts the game as the player does: the loader scene, then one frame.</summary>

@@ -89,7 +89,7 @@ namespace Host.Scenes
 			});
 			Host.Build.Button("CreditsClose", home.credits.transform, () => home.showSettingsWindow("NONE"), "Close");
 			home.aboutJi = Host.Build.UiNode("AboutJiOverlay", canvas);
-			Host.Build.Label("AboutJiText", home.aboutJi.transform, "About Jewish Interactive");
+			Host.Build.Label("AboutJiText", home.aboutJi.transform, "About Ji");
 			Host.Build.Button("AboutJiClose", home.aboutJi.transform, () => home.showSettingsWindow("NONE"), "Close");
 			home.aboutJiCalendar = Host.Build.UiNode("AboutCalendarOverlay", canvas);
 			Host.Build.Label("AboutCalendarText", home.aboutJiCalendar.transform, "About the Jewish calendar");
@@ -100,7 +100,7 @@ namespace Host.Scenes
 			Host.Build.Button("ResetCancel", home.resetGame.transform, home.resetGame.closeWithoutReset, "Cancel");
 
 			home.loginController = BuildLogin(canvas, home, api);
-			home.highscores = BuildHighscores(canvas, home, api);
+			home.highscores = BuildHighscores(canvas, api, () => home.showSettingsWindow("NONE"));
 			home.locationSettings = BuildLocation(canvas, home, map);
 		}
 
@@ -152,7 +152,8 @@ namespace Host.Scenes
 			return login;
 		}
 
-		static HighscoresController BuildHighscores(Transform canvas, HomeController home, SimpleApiWindow api)
+		/// <summary>The highscores panel: its pool of score lines, the scroll view and the close button (none without a listener).</summary>
+		public static HighscoresController BuildHighscores(Transform canvas, SimpleApiWindow api, UnityAction close)
 		{
 			var line = Host.Build.UiNode("ScoresLine");
 			((RectTransform)line.transform).sizeDelta = new Vector2(600, ScoreLineHeight);
@@ -185,7 +186,7 @@ namespace Host.Scenes
 			});
 			Host.Build.Add<ScollerOverride>(view, o => Persist(o.OnDragFinished, (UnityAction)scores.checkForNewData));
 			scores.verticalScrollbar = Host.Build.Add<Scrollbar>(Host.Build.UiNode("ScoresScrollbar", scores.transform)).gameObject;
-			Host.Build.Button("HighscoresClose", scores.transform, () => home.showSettingsWindow("NONE"), "Close");
+			if (close != null) Host.Build.Button("HighscoresClose", scores.transform, close, "Close");
 			return scores;
 		}
 

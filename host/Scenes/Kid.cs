@@ -23,6 +23,21 @@ namespace Host.Scenes
 
 		public static SpaceKid Create(Transform parent, CharacterType type, string name = "SpaceKid")
 		{
+			return Character<SpaceKid>(parent, type, name, k =>
+			{
+				var m = k.modelTransform;
+				k.rb = Build.Add<Rigidbody>(k.gameObject);
+				k.flashLightMesh = Build.Node("flashLightMesh", m); k.flashLightGlass = Build.Node("flashLightGlass", m);
+				k.flashLightEmitter = Build.Node("flashLightEmitter", m);
+				k.jetpackMesh = Build.Node("jetpackMesh", m); k.jetpackEmitter = Build.Node("jetpackEmitter", m);
+				k.shieldKeypad = Build.Node("shieldKeypad", m); k.shield = Build.Node("shield", m);
+				k.goProMesh = Build.Node("goProMesh", m);
+			});
+		}
+
+		/// <summary>A character of the kid's prefab (the space kid, or the week's friend): the model, its style and animators.</summary>
+		public static T Character<T>(Transform parent, CharacterType type, string name, System.Action<T> set) where T : BaseCharacter
+		{
 			var root = Build.Node(name, parent);
 			var model = Build.Node("Model", root.transform);
 			var m = model.transform;
@@ -50,7 +65,7 @@ namespace Host.Scenes
 				s.cornea = Art.Material("cornea"); s.pupil = Art.Material("pupil");
 				s.addOns = Art.Material("addOns"); s.addOnsglass = Art.Material("addOnsglass");
 			});
-			return Build.Add<SpaceKid>(root, k =>
+			return Build.Add<T>(root, k =>
 			{
 				k.characterType = type;
 				k.containerTransform = root.transform;
@@ -58,12 +73,7 @@ namespace Host.Scenes
 				k.audioSource = Build.Add<AudioSource>(root, a => a.playOnAwake = false);
 				k.modelAnimator = Build.Add<Animator>(model);
 				k.containerAnimator = Build.Add<Animator>(root);
-				k.rb = Build.Add<Rigidbody>(root);
-				k.flashLightMesh = Build.Node("flashLightMesh", m); k.flashLightGlass = Build.Node("flashLightGlass", m);
-				k.flashLightEmitter = Build.Node("flashLightEmitter", m);
-				k.jetpackMesh = Build.Node("jetpackMesh", m); k.jetpackEmitter = Build.Node("jetpackEmitter", m);
-				k.shieldKeypad = Build.Node("shieldKeypad", m); k.shield = Build.Node("shield", m);
-				k.goProMesh = Build.Node("goProMesh", m);
+				set(k);
 			});
 		}
 

@@ -683,6 +683,7 @@ namespace PRIVIVEX.Runner
 			// The world stops before the high scores appear. The instant-play build shows only the
 			// score text instead of sending and loading high scores.
 			PrepareForCutScene(true);
+			speed = 0f;
 			if (!Settings.InstantPlay) {
 				highscores.gameObject.SetActive(true);
 				highscores.SendAndLoadSiblings();

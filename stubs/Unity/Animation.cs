@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's Animator: a small state machine that the host fills per
 // animator (states with a name and a length, StateMachineBehaviours, animation events, a next
-// state), entered by SetTrigger and Play.
+// state, a clip's moves of a transform), entered by SetTrigger and Play.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -43,7 +43,23 @@ namespace UnityEngine
 		public string next;
 		public List<StateMachineBehaviour> behaviours = new List<StateMachineBehaviour>();
 		public List<(float normalizedTime, string function, object parameter)> events = new List<(float, string, object)>();
+		public List<AnimatorMove> moves = new List<AnimatorMove>();
 		internal AnimationClip clip;
+
+		/// <summary>The host's animator data: the state's clip moves a transform under the animator from one local position to another.</summary>
+		public AnimatorState HostMove(Transform target, Vector3 from, Vector3 to)
+		{
+			moves.Add(new AnimatorMove { target = target, from = from, to = to });
+			return this;
+		}
+	}
+
+	/// <summary>A clip's position curve: the target's local position over the state's normalized time.</summary>
+	[Serializable]
+	public class AnimatorMove
+	{
+		public Transform target;
+		public Vector3 from, to;
 	}
 
 	public class Animator : Behaviour, IEngineUpdate
@@ -82,6 +98,14 @@ namespace UnityEngine
 			return new AnimatorStateInfo { name = s == null ? "" : s.name, normalizedTime = t, length = s == null ? 0 : s.length };
 		}
 
+		/// <summary>The default state is current once the animator is enabled.</summary>
+		void OnEnable() { if (current == null && states.Count > 0) Enter(states[0], 0); }
+
+		void Pose()
+		{
+			foreach (var m in current.moves) m.target.localPosition = Vector3.Lerp(m.from, m.to, Mathf.Clamp01(Normalized));
+		}
+
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return Info(current, Normalized); }
 		public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
 		{
@@ -114,6 +138,7 @@ namespace UnityEngine
 				foreach (var b in old.behaviours) b.OnStateExit(this, Info(old, Normalized), 0);
 			current = next;
 			stateTime = normalizedTime * next.length;
+			Pose();
 			foreach (var b in next.behaviours) b.OnStateEnter(this, Info(next, normalizedTime), 0);
 		}
 
@@ -135,6 +160,7 @@ namespace UnityEngine
 			float before = Normalized;
 			stateTime += Time.deltaTime * speed;
 			float after = Normalized;
+			Pose();
 			var state = current;
 			foreach (var e in state.events.ToList())
 				if (e.normalizedTime > before && e.normalizedTime <= after || before == 0 && e.normalizedTime == 0)

@@ -91,12 +91,22 @@ namespace UnityEngine
 					if (a.transform.root == b.transform.root && a.attachedRigidbody == b.attachedRigidbody) continue;
 					if (!a.bounds.Intersects(b.bounds)) continue;
 					now.Add((a, b));
-					if (touching.Contains((a, b))) continue;
-					foreach (var mb in a.gameObject.components.OfType<MonoBehaviour>().ToList()) if (mb.isActiveAndEnabled) Messages.Send(mb, "OnTriggerEnter", b);
-					foreach (var mb in b.gameObject.components.OfType<MonoBehaviour>().ToList()) if (mb.isActiveAndEnabled) Messages.Send(mb, "OnTriggerEnter", a);
+					if (touching.Contains((a, b)) || !a.gameObject.activeInHierarchy || !b.gameObject.activeInHierarchy) continue;
+					Enter(a, b);
+					Enter(b, a);
 				}
 			touching.Clear();
 			touching.UnionWith(now);
+		}
+
+		/// <summary>OnTriggerEnter on the collider's object and on its Rigidbody's object, as Unity sends it.</summary>
+		static void Enter(Collider self, Collider other)
+		{
+			var targets = new List<GameObject> { self.gameObject };
+			var rb = self.attachedRigidbody;
+			if (rb != null && rb.gameObject != self.gameObject) targets.Add(rb.gameObject);
+			foreach (var go in targets)
+				foreach (var mb in go.components.OfType<MonoBehaviour>().ToList()) if (mb.isActiveAndEnabled) Messages.Send(mb, "OnTriggerEnter", other);
 		}
 	}
 }
