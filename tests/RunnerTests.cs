@@ -14,7 +14,21 @@ namespace Tests
 {
 	public class RunnerTests : GameTest
 	{
-		public RunnerTests() { Globals.SetRunnerDefaults(); }
+		public RunnerTests() { Reset(); }
+
+		/// <summary>The runner's values as HOME's mission buttons leave them, no power-up on.</summary>
+		internal static void Reset()
+		{
+			Globals.SetRunnerDefaults();
+			foreach (var p in Globals.runnerActivatedPowerups.Keys.ToList()) Globals.runnerActivatedPowerups[p] = false;
+		}
+
+		/// <summary>Game time without the wall clock's pacing until the condition holds, at most the given seconds.</summary>
+		internal static void Until(System.Func<bool> done, float seconds)
+		{
+			for (float t = 0; t < seconds && !done(); t += EngineHost.FrameStep) EngineHost.Frame();
+			Assert.True(done());
+		}
 
 		/// <summary>Game time without the wall clock's pacing, for the waits nothing outside the game races.</summary>
 		internal static void Frames(float seconds)
@@ -25,7 +39,6 @@ namespace Tests
 		/// <summary>Loads RUNNER through the loader as HOME's mission buttons and the quest's return do, with the given start time.</summary>
 		internal static GameController Load(MISSION mission, float startTime = 0f)
 		{
-			foreach (var p in Globals.runnerActivatedPowerups.Keys.ToList()) Globals.runnerActivatedPowerups[p] = false;
 			Globals.currentMission = mission;
 			Globals.runnerStartTime = startTime;
 			Globals.currentScene = CALENDARSCENE.RUNNER;
@@ -38,8 +51,7 @@ namespace Tests
 		internal static GameController Running(MISSION mission, float startTime = 0.1f)
 		{
 			var game = Load(mission, startTime);
-			for (float t = 0; t < 4f && !Active("Hud"); t += EngineHost.FrameStep) EngineHost.Frame();
-			Assert.True(Active("Hud"));
+			Until(() => Active("Hud"), 4f);
 			return game;
 		}
 

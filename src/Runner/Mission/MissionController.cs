@@ -125,7 +125,7 @@ namespace PRIVIVEX.Runner.Mission {
 
 		/// <summary>
 		/// The missions cycle day to week to month to year and back to day. The runner scene is
-		/// then reloaded through the loader.
+		/// then reloaded through the loader, the next mission from its start.
 		/// </summary>
 		public void nextMission () {
 			switch (Globals.currentMission) {
@@ -144,6 +144,7 @@ namespace PRIVIVEX.Runner.Mission {
 				default:
 					break;
 			}
+			Globals.runnerStartTime = 0;
 			Globals.currentScene = CALENDARSCENE.RUNNER;
 			SceneManager.LoadScene ("INTERNAL_SCENE_LOADER");
 		}
