@@ -14,9 +14,6 @@ namespace PRIVIVEX.SimTool.CalendarTool.Day
 
 		private void Awake() {
 			image = GetComponent<Image>();
-		}
-
-		void Start() {
 			var jCal = new JewishCalendar();
 			dayOfMonth = jCal.GetDayOfMonth(DateTime.Now);
 		}

@@ -394,6 +394,7 @@ namespace PRIVIVEX.SimTool.CalendarTool.TopNav
 					break;
 				}
 			}
+			redrawPickers();
 
 			for( int i = 0; i < hDayList.Length; i++ )
 			{
@@ -441,6 +442,7 @@ namespace PRIVIVEX.SimTool.CalendarTool.TopNav
 					break;
 				}
 			}
+			redrawPickers();
 
 			for( int i = 0; i < gDayList.Length; i++ )
 			{
@@ -457,6 +459,7 @@ namespace PRIVIVEX.SimTool.CalendarTool.TopNav
 		public void OnTextChosen (string pickerId, int dataIndex, string label)
 		{
 			MISSION pickerType = MISSION.NONE;
+			JewishCalendar.JewishMonth hMonthBefore = selectedHebrewMonth;
 			switch( pickerId )
 			{
 				case "hYear":
@@ -489,6 +492,11 @@ namespace PRIVIVEX.SimTool.CalendarTool.TopNav
 			// Redraw first so the index chosen is clamped to the new list lengths before the date
 			// is read back.
 			redrawPickers();
+			if ( pickerId == "hYear" )
+			{
+				// A leap year lists one more month before Nisan, so the month is found again by name.
+				selectedHebrewMonth = hMonthBefore;
+			}
 			DateTime dt;
 			if ( pickerId == "hYear" || pickerId == "hMonth" || pickerId == "hDay" )
 			{
