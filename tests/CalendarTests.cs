@@ -16,12 +16,12 @@ using Month = Zmanim.JewishCalendar.JewishCalendar.JewishMonth;
 
 namespace Tests
 {
-	/// <summary>The calendar tool's opening, top nav, day view, weather and top date bar (issue 8).</summary>
-	public class CalendarTests : GameTest
+	/// <summary>Opens the calendar tool from HOME with a stored location, and moves its pickers.</summary>
+	public abstract class CalendarTest : GameTest
 	{
 		protected static readonly JewishCalendar JCal = new JewishCalendar();
 
-		public CalendarTests() { UseServices(); }
+		protected CalendarTest() { UseServices(); }
 
 		protected static void StoreJerusalem()
 		{
@@ -46,9 +46,23 @@ namespace Tests
 			Run(0.1f);
 		}
 
+		/// <summary>Opens the calendar in Jerusalem and moves it to the mission and date, as a tap on a day or month does.</summary>
+		protected static CalendarTool OpenOn(MISSION mission, DateTime date)
+		{
+			StoreJerusalem();
+			var tool = OpenCalendar(mission);
+			tool.changeMissionAndDate(mission, date);
+			return tool;
+		}
+
 		protected static Sprite SpriteOf(string name) { return Find(name).GetComponent<Image>().sprite; }
 
-		static DateTime Hebrew(int year, Month month, int day) { return JCal.GetJewishDateTime(year, month, day); }
+		protected static DateTime Hebrew(int year, Month month, int day) { return JCal.GetJewishDateTime(year, month, day); }
+	}
+
+	/// <summary>The calendar tool's opening, top nav, day view, weather and top date bar (issue 8).</summary>
+	public class CalendarTests : CalendarTest
+	{
 
 		[Fact]
 		public void OpeningShowsTodayInTheMissionsViewAndNoneAfterTheWeekRunner()
@@ -104,9 +118,7 @@ namespace Tests
 		[Fact]
 		public void DayViewShowsTheZmanimStripAndTheHebrewDate()
 		{
-			StoreJerusalem();
-			var tool = OpenCalendar();
-			tool.changeMissionAndDate(MISSION.DAY, new DateTime(2025, 4, 13));
+			var tool = OpenOn(MISSION.DAY, new DateTime(2025, 4, 13));
 			var slices = tool.dayView.GetComponent<ObjectPool>().GetObjectsInUse().Select(g => g.GetComponent<ZmanSlice>()).ToList();
 			Assert.Equal(new[] { "Sunset", "", "Nightfall", "Midnight", "Dawn", "Sunrise", "Latest Shema", "", "Midday", "", "", "", "Sunset" },
 				slices.Select(s => s.englishText.text));
@@ -136,9 +148,7 @@ namespace Tests
 		[Fact]
 		public void KeysAndSwipesOnTheStripMoveADay()
 		{
-			StoreJerusalem();
-			var tool = OpenCalendar();
-			tool.changeMissionAndDate(MISSION.DAY, Hebrew(5785, Month.Iyar, 1));
+			var tool = OpenOn(MISSION.DAY, Hebrew(5785, Month.Iyar, 1));
 			Do("click ZmanStrip");
 			Do("press DownArrow");
 			Assert.Equal(new DateTime(2025, 4, 28), tool.topNav.GetCurrentDt());
@@ -247,9 +257,7 @@ namespace Tests
 		[Fact]
 		public void TheIsraelToggleRedrawsTheHolidayAndSheminiAtzeresInIsraelIsCombined()
 		{
-			StoreJerusalem();
-			var tool = OpenCalendar();
-			tool.changeMissionAndDate(MISSION.DAY, new DateTime(2024, 10, 24));
+			var tool = OpenOn(MISSION.DAY, new DateTime(2024, 10, 24));
 			Assert.Equal("chag_header_SHEMINI_ATZERES_SIMCHAS_TORAH", SpriteOf("ChagHeader").name);
 			Do("click IsraelToggle");
 			Assert.False(tool.topNav.inIsraelToggle.selected);

@@ -11,6 +11,7 @@ using PRIVIVEX.Interactions.TextPicker;
 using PRIVIVEX.SimTool.CalendarTool;
 using PRIVIVEX.SimTool.CalendarTool.Day;
 using PRIVIVEX.SimTool.CalendarTool.Month;
+using PRIVIVEX.SimTool.CalendarTool.Month.MonthPicker;
 using PRIVIVEX.SimTool.CalendarTool.TopNav;
 using PRIVIVEX.SimTool.CalendarTool.Year;
 using PRIVIVEX.TopDateContainer;
@@ -29,6 +30,11 @@ namespace Host.Scenes
 	public static class Calendar
 	{
 		public const float PickerCellHeight = 40f, PickerViewHeight = 120f, WeatherCellWidth = 100f;
+		public const float SquareWidth = 60f, ShabbosSquareWidth = 90f, SquareHeight = 50f;
+		public const float WheelSliceInner = 230f, WheelSliceOuter = 300f;
+		/// <summary>Where Nisan's slice sits on a wheel turned to 0: at the top.</summary>
+		public const float NisanAngle = 90f;
+		public static readonly Vector2 WheelCentre = new Vector2(512, 330);
 		public static readonly WeatherType[] Weathers =
 		{
 			WeatherType.SUN, WeatherType.SUNNY_CLOUD, WeatherType.CLOUDY, WeatherType.VERY_CLOUDY, WeatherType.FOGGY,
@@ -97,8 +103,9 @@ namespace Host.Scenes
 			tool.topNav = TopNav(t, tool);
 			TopDateBar(t);
 			tool.dayView = Day(t, tool);
-			tool.monthView = Host.Build.Add<MonthView>(Host.Build.UiNode("MonthView", t));
-			tool.yearView = Host.Build.Add<YearView>(Host.Build.UiNode("YearView", t));
+			var camera3D = Host.Build.Node("UICanvas3DCamera", t, false);
+			tool.monthView = MonthViewOf(t, tool, Host.Build.Add<Camera>(camera3D));
+			tool.yearView = YearViewOf(t, tool);
 			return root;
 		}
 
@@ -364,6 +371,162 @@ namespace Host.Scenes
 				w.scrollRect = day.weatherScrollRect;
 				w.weatherImageList = Weathers.Select(x => new WeatherPicker.WeatherImage { weatherType = x, sprite = Art.Sprite("weather_" + x) }).ToArray();
 			});
+		}
+
+		static DaySquare SquareTemplate(string name, float width, bool shabbos)
+		{
+			var go = Template(name, width, SquareHeight, Vector2.one);
+			var t = go.transform;
+			var square = Host.Build.Add<DaySquare>(go);
+			square.isShabbos = shabbos;
+			square.bgImage = Host.Build.Picture("SquareBg", t, shabbos ? "square_shabbos" : "square");
+			square.container = Host.Build.UiNode("SquareContainer", t);
+			square.hebrewDay = Host.Build.Label("DayHebrew", t);
+			square.englishDay = Host.Build.Label("DayGregorian", t);
+			square.chagOverlay = Host.Build.Picture("ChagMark", t);
+			square.selectedOverlay = Host.Build.Picture("SelectedDay", t, "selected_day").gameObject;
+			square.weatherOverlay = Host.Build.Picture("WeatherMark", t, "weather_mark").gameObject;
+			square.candles = Host.Build.Picture("Candles", t, "candles").gameObject;
+			square.todayOverlayImage = Host.Build.Picture("TodayMark", t, "today_mark");
+			square.roshChodeshOverlay = Host.Build.Picture("RoshChodeshMark", t);
+			return square;
+		}
+
+		static ObjectPool Pool(string name, Transform parent, GameObject prefab, int size, int expand)
+		{
+			return Host.Build.Add<ObjectPool>(Host.Build.Node(name, parent), p => { p.prefabs = new[] { prefab }; p.initialSize = size; p.expandEachTime = expand; });
+		}
+
+		static MonthScrollContent.DayColors Colors(Color regular, Color shabbat) { return new MonthScrollContent.DayColors { regular = regular, shabbat = shabbat }; }
+
+		/// <summary>
+		/// The month view: the picker (its top edge at its pivot, the grid's content hanging from
+		/// it, the days laid right to left from its right edge), the pools of squares and labels,
+		/// the header, the Gregorian overlay's button and the 3D camera's target.
+		/// </summary>
+		static MonthView MonthViewOf(Transform parent, CalendarTool tool, Camera camera3D)
+		{
+			var go = Ui("MonthView", parent, 0, 0, Screen.width, Screen.height).gameObject;
+			((RectTransform)go.transform).pivot = Vector2.zero;
+			var t = go.transform;
+			var view = Host.Build.Add<MonthView>(go);
+			view.calendarTool = tool;
+			view.UICanvas = tool.UICanvas;
+			view.UICanvasCamera = tool.UICanvasCamera;
+			view.UICanvas3DCamera = camera3D;
+			view.target3DCamTransform = Host.Build.Node("Target3DCamera", t).transform;
+			view.target3DCamTransform.position = new Vector3(Screen.width / 2f, 100f, -600f);
+			view.target3DCamTransform.eulerAngles = new Vector3(-20f, 0f, 0f);
+			view.monthName = Host.Build.Picture("MonthName", t);
+
+			float width = SquareWidth * 6 + ShabbosSquareWidth;
+			var pickerRect = Ui("MonthPicker", t, Screen.width / 2f, 620, width, SquareHeight * 6);
+			pickerRect.pivot = new Vector2(0.5f, 1f);
+			var contentRect = Ui("MonthContent", pickerRect, 0, 0, width, 0);
+			contentRect.pivot = new Vector2(0.5f, 1f);
+			var content = Host.Build.Add<MonthScrollContent>(contentRect.gameObject);
+			content.calendarTool = tool;
+			content.daysContainer = Ui("MonthDays", contentRect, width / 2f, 0, 0, 0);
+			// The labels hang a row below the squares' top edges: a label then sits in the middle of
+			// its month's rows, where the picker's centre is once it snaps there.
+			content.labelsContainer = Ui("MonthLabels", contentRect, 0, -SquareHeight, 0, 0);
+			content.dayColors1 = Colors(new Color(0.85f, 0.9f, 1f), new Color(0.7f, 0.8f, 1f));
+			content.dayColors2 = Colors(new Color(1f, 0.9f, 0.85f), new Color(1f, 0.8f, 0.7f));
+			content.staticColorsEnabled = Colors(Color.white, new Color(1f, 0.95f, 0.8f));
+			content.staticColorsDisabled = Colors(Color.gray, new Color(0.5f, 0.45f, 0.4f));
+			content.regularPrefab = SquareTemplate("DaySquare", SquareWidth, false);
+			content.shabbosPrefab = SquareTemplate("ShabbosSquare", ShabbosSquareWidth, true);
+			var label = Template("MonthLabel", 200, 40, new Vector2(0.5f, 0.5f));
+			content.labelPrefab = Host.Build.Add<MonthLabel>(label, l => l.img = Host.Build.Add<Image>(label));
+			content.regularDaySquarePool = Pool("DaySquarePool", t, content.regularPrefab.gameObject, 48, 6);
+			content.shabbosDaySquarePool = Pool("ShabbosSquarePool", t, content.shabbosPrefab.gameObject, 9, 2);
+			content.labelPool = Pool("MonthLabelPool", t, label, 13, 1);
+
+			var picker = Host.Build.Add<MonthPickerController>(pickerRect.gameObject);
+			Host.Build.Add<ScrollRect>(pickerRect.gameObject, r =>
+			{
+				r.content = contentRect;
+				Persist(r.onValueChanged, (UnityAction<Vector2>)picker.OnScrollChanged);
+			});
+			picker.UICamera = tool.UICanvasCamera;
+			picker.calendarTool = tool;
+			picker.monthViewController = view;
+			picker.scrollContent = content;
+			picker.velocityThreshhold = 100f;
+			Persist(picker.onSnappedEvent, (UnityAction<int, Month>)view.OnMonthSquaresChosen);
+			content.monthPicker = picker;
+			view.monthPicker = picker;
+
+			var button = Host.Build.Button("GregorianButton", t, view.ToggleOverlay, "Gregorian dates");
+			RectOf(button).anchoredPosition = new Vector2(Screen.width / 2f - width / 2f + ShabbosSquareWidth / 2f, 620 - SquareHeight / 2f);
+			RectOf(button).sizeDelta = new Vector2(ShabbosSquareWidth, SquareHeight);
+			picker.ignoreTouchRects = new[] { RectOf(button) };
+			view.overlay = Host.Build.UiNode("GregorianOverlay", t);
+			Host.Build.Label("GregorianOverlayText", view.overlay.transform, "Gregorian dates");
+			return view;
+		}
+
+		static RectTransform RectOf(Component c) { return (RectTransform)c.transform; }
+
+		static YearWheel Wheel<T>(string name, Transform parent, float radius, UnityAction<bool> rotateState, UnityAction tap = null) where T : YearWheel
+		{
+			var go = Host.Build.Picture(name, parent, name).gameObject;
+			((RectTransform)go.transform).sizeDelta = new Vector2(2 * radius, 2 * radius);
+			Host.Build.Add<CircleCollider2D>(go, c => c.radius = radius);
+			var wheel = Host.Build.Add<T>(go);
+			Persist(wheel.onRotateState, rotateState);
+			if (tap != null) Persist(wheel.onTap, tap);
+			return wheel;
+		}
+
+		/// <summary>
+		/// A month wheel: a slice per month, month m at step·(m−1) degrees on from Nisan, each slice
+		/// placed at its middle with its wedge as a polygon around it.
+		/// </summary>
+		static MonthWheel MonthWheelOf(string name, Transform parent, YearView view, bool leap)
+		{
+			var wheel = (MonthWheel)Wheel<MonthWheel>(name, parent, WheelSliceOuter, view.OuterRotate, view.monthWheelTapped);
+			float step = leap ? 27f : 30f;
+			int months = leap ? 13 : 12;
+			for (int m = 1; m <= months; m++)
+			{
+				var month = (Month)m;
+				float mid = NisanAngle + step * (m - 1);
+				Vector2 At(float r, float degrees) { return new Vector2(Mathf.Cos(degrees * Mathf.Deg2Rad), Mathf.Sin(degrees * Mathf.Deg2Rad)) * r; }
+				var centre = At((WheelSliceInner + WheelSliceOuter) / 2f, mid);
+				var slice = Host.Build.Picture("Slice" + DateUtils.JewishMonthToString(month, leap).Replace(" ", ""), wheel.transform, "slice_" + month);
+				slice.rectTransform.anchoredPosition = centre;
+				var edge = Enumerable.Range(0, 5).Select(i => mid - step / 2f + step * i / 4f).ToList();
+				Host.Build.Add<PolygonCollider2D>(slice.gameObject, c => c.points = edge.Select(a => At(WheelSliceOuter, a) - centre)
+					.Concat(Enumerable.Reverse(edge).Select(a => At(WheelSliceInner, a) - centre)).ToArray());
+				Host.Build.Add<MonthSlice>(slice.gameObject, s => s.month = month);
+			}
+			return wheel;
+		}
+
+		/// <summary>
+		/// The year view: the wheels around one centre, innermost first as the view tests them (the
+		/// Israel weather, the holidays, the home weather, the months outermost), and the toggles.
+		/// </summary>
+		static YearView YearViewOf(Transform parent, CalendarTool tool)
+		{
+			var go = Ui("YearView", parent, 0, 0, Screen.width, Screen.height).gameObject;
+			((RectTransform)go.transform).pivot = Vector2.zero;
+			var view = Host.Build.Add<YearView>(go);
+			view.calendarTool = tool;
+			view.UICamera = tool.UICanvasCamera;
+			view.commonCenter = Ui("YearWheels", go.transform, WheelCentre.x, WheelCentre.y, 0, 0);
+			var c = view.commonCenter;
+			view.monthsWheelRegular = MonthWheelOf("MonthsWheelRegular", c, view, false);
+			view.monthsWheelLeap = MonthWheelOf("MonthsWheelLeap", c, view, true);
+			view.weatherWheelAtHome = Wheel<YearWheel>("HomeWeatherWheel", c, 220f, view.InnerRotate);
+			view.chagimWheelRegular = Wheel<YearWheel>("ChagimWheelRegular", c, 160f, view.InnerRotate);
+			view.chagimWheelLeap = Wheel<YearWheel>("ChagimWheelLeap", c, 160f, view.InnerRotate);
+			view.weatherWheelInIsrael = Wheel<YearWheel>("IsraelWeatherWheel", c, 100f, view.InnerRotate);
+			view.israelWeatherToggle = Toggle("IsraelWeatherToggle", go.transform, view.resetVisibility, true);
+			view.homeWeatherToggle = Toggle("HomeWeatherToggle", go.transform, view.resetVisibility, true);
+			view.chagimToggle = Toggle("ChagimToggle", go.transform, view.resetVisibility, true);
+			return view;
 		}
 	}
 }

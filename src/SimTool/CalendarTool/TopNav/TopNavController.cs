@@ -178,6 +178,7 @@ namespace PRIVIVEX.SimTool.CalendarTool.TopNav
 					{
 						hMonthSelectedIndex = i;
 						redrawPickers();
+						SetPickersToDate(selectedDt);
 						break;
 					}
 				}				

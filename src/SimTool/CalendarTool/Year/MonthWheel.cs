@@ -55,8 +55,9 @@ namespace PRIVIVEX.SimTool.CalendarTool.Year
 			{
 				if (_monthSlices == null)
 				{
-					// Cached on first use, so slices added later are never picked up.
-					_monthSlices = GetComponentsInChildren<MonthSlice>();
+					// Cached on first use, so slices added later are never picked up; inactive ones
+					// count, as the hidden wheel is set first.
+					_monthSlices = GetComponentsInChildren<MonthSlice>(true);
 				}
 				return _monthSlices;
 			}
