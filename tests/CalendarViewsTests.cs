@@ -226,7 +226,11 @@ namespace Tests
 		public void ATapOnAMonthSliceOpensThatMonthAndATurnChoosesNothing()
 		{
 			var tool = OpenOn(MISSION.YEAR, new DateTime(2025, 4, 13));
+			EngineHost.FeedMouse(Find("SliceSivan").transform.position, true);
+			Run(0.1f);
+			Assert.Equal("year_wheel_rotate", Clip("CalendarLoop"));
 			Do("drag SliceSivan 120 0");
+			Assert.Null(Clip("CalendarLoop"));
 			Assert.Equal(MISSION.YEAR, Globals.currentMission);
 			Assert.NotEqual(0f, tool.yearView.monthsWheelRegular.rotationAngle, 1);
 

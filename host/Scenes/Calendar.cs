@@ -50,7 +50,7 @@ namespace Host.Scenes
 			return rt;
 		}
 
-		/// <summary>A prefab root: built inactive so nothing wakes, then kept as a template.</summary>
+		/// <summary>A prefab root: made a template before anything is added, so nothing wakes; active, as its copies are.</summary>
 		static GameObject Template(string name, float w, float h, Vector2 pivot)
 		{
 			var go = Host.Build.UiNode(name, null, false);
