@@ -19,6 +19,7 @@ namespace Host
 			EngineHost.RegisterScene("SIMTOOL", Scenes.SimTool.Build);
 			EngineHost.RegisterScene("RUNNER", Scenes.Runner.Build);
 			Scenes.Missions.Register();
+			EngineHost.RegisterResource("Ji/SimTool/CalendarToolPrefab", Scenes.Calendar.Build());
 		}
 
 		/// <summary>Starts the game as the player does: the loader scene, then one frame.</summary>
