@@ -17,6 +17,7 @@ namespace Host
 			EngineHost.RegisterScene("HOME", Scenes.Home.Build);
 			EngineHost.RegisterScene("AVATAR", Scenes.Avatar.Build);
 			EngineHost.RegisterScene("SIMTOOL", Scenes.SimTool.Build);
+			EngineHost.RegisterResource(Scenes.Simulations.Path, Scenes.Simulations.Build());
 		}
 
 		/// <summary>Starts the game as the player does: the loader scene, then one frame.</summary>

@@ -25,8 +25,8 @@ namespace Host.Scenes
 
 		public static void Build()
 		{
-			var canvas = Host.Build.UiNode("MenuOverlayCanvas").transform;
-			var overlayObject = Host.Build.Node("MenuOverlay");
+			var overlayObject = Host.Build.UiNode("MenuOverlay");
+			var canvas = overlayObject.transform;
 			var audio = Host.Build.Add<AudioSource>(overlayObject, a => a.playOnAwake = false);
 			var overlay = Host.Build.Add<MenuOverlayController>(overlayObject);
 			overlay.audioSequencer = Host.Build.Add<AudioSequencer>(overlayObject, s => s.audioSource = audio);

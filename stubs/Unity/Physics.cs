@@ -47,8 +47,11 @@ namespace UnityEngine
 		{
 			get
 			{
+				// The world box round the turned box: each local edge's length along each world axis.
 				var s = transform.lossyScale;
-				return new Bounds(transform.TransformPoint(center), new Vector3(Mathf.Abs(size.x * s.x), Mathf.Abs(size.y * s.y), Mathf.Abs(size.z * s.z)));
+				Vector3 x = transform.right * (size.x * s.x), y = transform.up * (size.y * s.y), z = transform.forward * (size.z * s.z);
+				return new Bounds(transform.TransformPoint(center), new Vector3(
+					Mathf.Abs(x.x) + Mathf.Abs(y.x) + Mathf.Abs(z.x), Mathf.Abs(x.y) + Mathf.Abs(y.y) + Mathf.Abs(z.y), Mathf.Abs(x.z) + Mathf.Abs(y.z) + Mathf.Abs(z.z)));
 			}
 		}
 	}

@@ -55,14 +55,14 @@ namespace PRIVIVEX.SimTool.Simulation.Day {
 			// Calc the amount of movement in terms of angular distance
 			float magnitude;
 			Vector3 axis;
-			// The angle between successive up vectors is always positive. axisDelta supplies the
+			// The angle between successive up vectors is always positive. inputDiff supplies the
 			// sign.
 			Quaternion.FromToRotation(oldDir, daySimulation.simulationsController.dayAxis.transform.up).ToAngleAxis(out magnitude, out axis);
 			oldDir = daySimulation.simulationsController.dayAxis.transform.up;
-			if (axisDelta < 0) {
+			if (inputDiff < 0) {
 				movedAmount -= magnitude;
 			}
-			else if (axisDelta > 0) {
+			else if (inputDiff > 0) {
 				movedAmount += magnitude;
 			}
 			// Check if enough movement was made
