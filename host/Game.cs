@@ -18,6 +18,7 @@ namespace Host
 			EngineHost.RegisterScene("AVATAR", Scenes.Avatar.Build);
 			EngineHost.RegisterScene("SIMTOOL", Scenes.SimTool.Build);
 			EngineHost.RegisterResource(Scenes.Simulations.Path, Scenes.Simulations.Build());
+			EngineHost.RegisterScene("EARNED_POWERUP", Scenes.EarnedPowerup.Build);
 		}
 
 		/// <summary>Starts the game as the player does: the loader scene, then one frame.</summary>

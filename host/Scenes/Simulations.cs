@@ -177,7 +177,7 @@ namespace Host.Scenes
 				kid.containerAnimator.HostAddState("FaceCam", 1f);
 				kid.modelAnimator.HostAddState("Idle", 1f);
 				kid.modelAnimator.HostAddState("Talk", 1f);
-				kid.modelAnimator.HostAddState("Sad", 2f, "Idle").behaviours.Add(Kid.Events(CharacterType.SPACEKID, onEnd: "sadFinished"));
+				kid.modelAnimator.HostAddState("Sad", 1f, "Idle").behaviours.Add(Kid.Events(CharacterType.SPACEKID, onEnd: "sadFinished"));
 				c.audioSequencer = Host.Build.Add<AudioSequencer>(kid.gameObject, s => s.audioSource = kid.audioSource);
 
 				// The simulations.
@@ -259,14 +259,15 @@ namespace Host.Scenes
 			q.weekRunnerIntroSound = Say("runner_week_intro");
 			q.monthRunnerIntroSound = Say("runner_month_intro");
 			q.yearRunnerIntroSound = Say("runner_year_intro");
+			q.OnQuizFinished.HostAddPersistentListener((UnityEngine.Events.UnityAction<bool[]>)controller.FinishedQuiz);
 
 			BottomButtons Buttons(string name, Transform parent)
 			{
 				var b = Host.Build.Add<BottomButtons>(Host.Build.UiNode(name, parent));
-				var ask = Host.Build.Button("AskButton", b.transform, null, "Ask");
+				var ask = Host.Build.Button("AskButton", b.transform, q.Ask, "Ask");
 				b.askQuestionButton = ask.gameObject;
 				b.askQuestionText = ask.GetComponentInChildren<Text>(true);
-				b.checkAnswerButton = Host.Build.Button("CheckButton", b.transform, null, "Check").gameObject;
+				b.checkAnswerButton = Host.Build.Button("CheckButton", b.transform, q.Check, "Check").gameObject;
 				return b;
 			}
 			q.regularObjectContainer = Host.Build.UiNode("RegularQuiz", t);
@@ -277,7 +278,7 @@ namespace Host.Scenes
 			q.bottomButtonsRunner = Buttons("RunnerButtons", q.runnerObjectContainer.transform);
 			q.powerupImage = Host.Build.Picture("PowerupIcon", q.runnerObjectContainer.transform);
 			PowerupIconSpritesInfo(q.powerupIconSprites);
-			q.quitToRunnerButton = Host.Build.Button("QuitToRunnerButton", q.runnerObjectContainer.transform, null, "Back to the runner").gameObject;
+			q.quitToRunnerButton = Host.Build.Button("QuitToRunnerButton", q.runnerObjectContainer.transform, q.QuitToRunner, "Back to the runner").gameObject;
 
 			var star = Template(Host.Build.UiNode("Star"), s =>
 			{
@@ -305,5 +306,15 @@ namespace Host.Scenes
 			icons.jetpack = Info("jetpack", PRIVIVEX.POWERUP.JETPACK);
 			icons.shield = Info("shield", PRIVIVEX.POWERUP.SHIELD);
 		}
+	}
+
+	/// <summary>
+	/// The quiz buttons' inspector calls, ChangeState with its string, bound to the QuizUI (not to a
+	/// closure) so that a copy of the prefab calls its own copy, as Unity's persistent calls do.
+	/// </summary>
+	static class QuizCalls
+	{
+		public static void Ask(this QuizUI q) { q.ChangeState("asking"); }
+		public static void Check(this QuizUI q) { q.ChangeState("checking"); }
 	}
 }

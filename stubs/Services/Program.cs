@@ -1,4 +1,4 @@
-// Stand-in for the game's web services and sign-in portal: the game service (jicalendar/*), the portal's app sign-in, IP geolocation (ipinfo.io/geo) and the map elevation and geocode services.
+// Stand-in for the game's web services and sign-in portal: the game service (jicalendar/*), the portal's app sign-in, the Ji Tap page (tap), IP geolocation (ipinfo.io/geo) and the map elevation and geocode services.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -110,6 +110,9 @@ namespace JiServices
 			else if (string.Join("/", path) == "oauth-action/finished/App")
 				SendText(ctx, 200, "text/html", "<!DOCTYPE html><html><head><title>Signed in</title></head>"
 					+ "<body><p>You are signed in. You can go back to the app now.</p></body></html>");
+			else if (string.Join("/", path) == "tap")
+				SendText(ctx, 200, "text/html", "<!DOCTYPE html><html><head><title>Ji Tap</title></head>"
+					+ "<body><p>Ji Tap: more apps from Jewish Interactive.</p></body></html>");
 			else if (string.Join("/", path) == "geo")
 				Send(ctx, 200, new
 				{

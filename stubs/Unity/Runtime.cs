@@ -193,7 +193,7 @@ namespace UnityEngine
 	/// <summary>Plain HTTP for WWW and the browser: the game's fixed hosts are sent to the Services stand-in.</summary>
 	internal static class Web
 	{
-		static readonly string[] serviceHosts = { "game-service.example", "app-api.example", "portal.example", "ipinfo.io", "maps.googleapis.com" };
+		static readonly string[] serviceHosts = { "game-service.example", "app-api.example", "app.example", "portal.example", "ipinfo.io", "maps.googleapis.com" };
 		static readonly HttpClient client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false }) { Timeout = TimeSpan.FromSeconds(30) };
 
 		/// <summary>The environment variable JI_SERVICES_URL names the Services stand-in's address.</summary>
