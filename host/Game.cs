@@ -20,6 +20,8 @@ namespace Host
 			EngineHost.RegisterScene("RUNNER", Scenes.Runner.Build);
 			Scenes.Missions.Register();
 			EngineHost.RegisterResource("Ji/SimTool/CalendarToolPrefab", Scenes.Calendar.Build());
+			EngineHost.RegisterResource(Scenes.Simulations.Path, Scenes.Simulations.Build());
+			EngineHost.RegisterScene("EARNED_POWERUP", Scenes.EarnedPowerup.Build);
 		}
 
 		/// <summary>Starts the game as the player does: the loader scene, then one frame.</summary>
