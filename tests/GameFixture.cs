@@ -27,7 +27,8 @@ namespace Tests
 
 		protected static T Find<T>() where T : Object { return Object.FindObjectOfType<T>(); }
 
-		protected static void Run(float seconds) { EngineHost.Run(seconds); }
+		/// <summary>Game time without the wall clock's pacing.</summary>
+		protected static void Run(float seconds) { for (float t = 0; t < seconds; t += EngineHost.FrameStep) EngineHost.Frame(); }
 
 		/// <summary>Runs frames until the scene is loaded, at most the given game seconds.</summary>
 		protected static void RunUntilScene(string scene, float seconds = 5f)
@@ -43,6 +44,13 @@ namespace Tests
 		protected static void RunUntil(System.Func<bool> done, float seconds = 10f)
 		{
 			for (float t = 0; t < seconds && !done(); t += EngineHost.FrameStep) EngineHost.Run(EngineHost.FrameStep);
+			Assert.True(done());
+		}
+
+		/// <summary>Game time without the wall clock's pacing until the condition holds, for waits nothing outside the game races.</summary>
+		protected static void Until(System.Func<bool> done, float seconds)
+		{
+			for (float t = 0; t < seconds && !done(); t += EngineHost.FrameStep) EngineHost.Frame();
 			Assert.True(done());
 		}
 

@@ -84,7 +84,7 @@ namespace Tests
 				Do("click CheckButton");
 				Assert.Equal("star_correct", StarSprite(stars[i]));
 				Assert.Equal(i == 4 ? "quiz_all_correct" : "quiz_correct", Saying(c));
-				RunUntil(() => Saying(c) == question + "_right", 1f);
+				Until(() => Saying(c) == question + "_right", 1f);
 				Assert.False(Active("CheckButton"));
 				Assert.Equal(i == 4 ? "Finished!" : "Next question", TextOf("AskButtonLabel"));
 			}
@@ -287,11 +287,11 @@ namespace Tests
 			Run(0.1f);
 			Assert.True(c.spaceKid.modelAnimator.GetCurrentAnimatorStateInfo(0).IsName("Sad"));
 			Assert.Equal(SIMULATIONMODE.QUIZ, Globals.currentSimulationMode);
-			RunUntil(() => Globals.currentSimulationMode == SIMULATIONMODE.PLAY, 1.5f);
+			Until(() => Globals.currentSimulationMode == SIMULATIONMODE.PLAY, 1.5f);
 
 			c = StartQuest(MISSION.DAY);
 			c.FinishedQuiz(new[] { false, true, true });
-			RunUntil(() => Globals.currentScene == CALENDARSCENE.RUNNER, 1.5f);
+			Until(() => Globals.currentScene == CALENDARSCENE.RUNNER, 1.5f);
 			Assert.Equal(Globals.INTERNAL_SCENE_LOADER, EngineHost.SceneName);
 		}
 	}

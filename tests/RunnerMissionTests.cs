@@ -28,14 +28,14 @@ namespace Tests
 			Assert.Equal("aud_day_begins", Playing("QuestionsSequencer"));
 			var header = mc.questionHeadersPool.GetListObjectsInUse()[0].Single();
 			Assert.Equal("header_day_begins", header.GetComponent<DecorationPiece>().meshRenderer.sharedMaterial.mainTexture.name);
-			Frames(0.5f);
+			Run(0.5f);
 			Assert.True(header.transform.position.z < game.world.frontBufferZ);
 			Assert.False(mc.collectiblesPool.prefabs[1].disabled);
 
 			var piece = (QuestionPiece)Place(mc.collectiblesPool, "question", 0, 1.5f);
 			piece.question = q;
 			piece.answer = q.correctAnswers.First();
-			Frames(0.3f);
+			Run(0.3f);
 			Assert.Equal(Host.Scenes.Runner.QuestionCorrectAmount, Globals.runnerScore);
 			Assert.Equal(new[] { "collectible_correct", "aud_sun_correct" }, game.soundController.fx.currentSequence.Select(c => c.name));
 			int right = Enumerable.Range(0, 400).Count(i => q.GetAnswerForWorld().isCorrect);
@@ -92,7 +92,7 @@ namespace Tests
 			Assert.False(Active("PauseButton") || Active("PowerupsButton"));
 			Assert.Equal("Open", Name(menu.screenAnimator));
 			Assert.Equal("powerup_board_open", Playing("FxSequencer"));
-			Frames(0.6f);
+			Run(0.6f);
 			Assert.True(Active("BoardUI"));
 			Assert.Equal(MenuButton.STATE.UNLOCKED_ACTIVE, menu.powerupFlashlightButton.state);
 			Assert.Equal(MenuButton.STATE.LOCKED, menu.powerupJetpackButton.state);
@@ -120,7 +120,7 @@ namespace Tests
 			Assert.False(Active("BoardUI"));
 			Assert.True(game.world.active);
 			Assert.True(Active("PauseButton"));
-			Frames(2.1f);
+			Run(2.1f);
 			Assert.False(Active("PowerupBoard"));
 		}
 
@@ -131,7 +131,7 @@ namespace Tests
 			Globals.runnerLives = 2;
 			Globals.runnerScore = 80;
 			Do("click PowerupsButton");
-			Frames(0.6f);
+			Run(0.6f);
 			Assert.Equal("quest_week_locked", game.menuController.questButtonRenderer.sharedMaterial.mainTexture.name);
 			float sky = game.world.currentAnimationPerc;
 			Do("click QuestButton");
@@ -167,7 +167,7 @@ namespace Tests
 			Assert.Equal(game.world.track.farthestPiece.transform.position.z, mc.rocketContainer.position.z);
 			Assert.False(game.world.active || Active("Hud"));
 			Assert.False(mc.cameraAnimator.enabled);
-			Frames(2.1f);
+			Run(2.1f);
 			Assert.Equal(mc.targetCharacterPosition.position, game.character.spaceKid.transform.position);
 			Assert.Equal("GENERIC", KidState(game));
 			Until(() => !game.character.spaceKid.gameObject.activeSelf, 1f);
@@ -197,9 +197,9 @@ namespace Tests
 			Assert.Equal("TALK", Name(mc.friend.friendSpaceKidController.modelAnimator));
 			var voice = mc.friend.audioSequencer.audioSource;
 			Assert.Equal("shabbos_friend", voice.clip.name);
-			Frames(0.5f);
+			Run(0.5f);
 			Assert.Equal(0.5f, voice.time, 1);
-			Frames(3.5f);
+			Run(3.5f);
 			Assert.Equal(0f, mc.gameController.world.curveController.curve._V_CW_Bend_X);
 			Until(() => Name(mc.doorsAnimator) == "CLOSED", 1f);
 			Assert.True(Active("ShabbosTransition"));
@@ -219,19 +219,19 @@ namespace Tests
 			var kid = game.character.spaceKid;
 			Assert.Equal("fly_wobbly", Playing("CharacterLoopSequencer"));
 			var turned = kid.containerTransform.rotation;
-			Frames(0.2f);
+			Run(0.2f);
 			Assert.NotEqual(turned, kid.containerTransform.rotation);
 			Globals.runnerActivatedPowerups[POWERUP.JETPACK] = true;
 			game.updatePowerup(POWERUP.JETPACK);
 			Assert.Equal("fly_jetpack", Playing("CharacterLoopSequencer"));
 			turned = kid.containerTransform.rotation;
-			Frames(0.2f);
+			Run(0.2f);
 			Assert.Equal(turned, kid.containerTransform.rotation);
 
 			Until(() => Name(mc.endTransitionAnimator) == "OUTRO", 2f);
 			EngineHost.Frame();
 			Assert.Equal("OUTRO-MONTH", KidState(game));
-			Frames(0.5f);
+			Run(0.5f);
 			Assert.True((mc.spaceKidDummy.position - kid.transform.position).magnitude < 0.5f);
 			Assert.True(kid.transform.position.z > 0);
 			Until(() => !game.world.active, 1f);
@@ -251,20 +251,20 @@ namespace Tests
 			Assert.True(Disabled(mc, "puddleMiddle") && !Disabled(mc, "snowRight"));
 
 			Place(mc.obstaclePool, "snowMiddle", 0, 1.5f);
-			Frames(0.2f);
+			Run(0.2f);
 			Assert.Equal("obstacle_slip_rain", Playing("FxSequencer"));
 			Assert.Equal("hint_year", Playing("QuestionsSequencer"));
 			Assert.Equal(PRIVIVEX.Runner.Character.ActionState.SPUNOUT, game.character.state);
-			Frames(0.4f);
+			Run(0.4f);
 			Assert.Equal(1f, Mathf.Abs(game.character.spaceKid.transform.position.x), 2);
-			Frames(0.6f);
+			Run(0.6f);
 			Assert.Equal(0f, game.character.spaceKid.transform.position.x, 2);
 			Assert.Equal(3, Globals.runnerLives);
 
 			Globals.runnerActivatedPowerups[POWERUP.SHIELD] = true;
 			game.updatePowerup(POWERUP.SHIELD);
 			Place(mc.obstaclePool, "snowMiddle", 0, 1.5f);
-			Frames(0.3f);
+			Run(0.3f);
 			Assert.Equal(0f, game.character.spaceKid.transform.position.x, 2);
 			Assert.Equal(PRIVIVEX.Runner.Character.ActionState.RUN, game.character.state);
 
@@ -276,7 +276,7 @@ namespace Tests
 			Assert.Equal(0f, game.baseSpeed);
 			Assert.Equal("year_ending", mc.audioSequencer.audioSource.clip.name);
 			Assert.False(Active("Seasons"));
-			Frames(0.1f);
+			Run(0.1f);
 			Assert.Equal("END", Name(mc.cameraAnimator));
 			RunUntilScene(Globals.INTERNAL_SCENE_LOADER, 4f);
 			Assert.Equal(MISSION.DAY, Globals.currentMission);

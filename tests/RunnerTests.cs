@@ -23,19 +23,6 @@ namespace Tests
 			foreach (var p in Globals.runnerActivatedPowerups.Keys.ToList()) Globals.runnerActivatedPowerups[p] = false;
 		}
 
-		/// <summary>Game time without the wall clock's pacing until the condition holds, at most the given seconds.</summary>
-		internal static void Until(System.Func<bool> done, float seconds)
-		{
-			for (float t = 0; t < seconds && !done(); t += EngineHost.FrameStep) EngineHost.Frame();
-			Assert.True(done());
-		}
-
-		/// <summary>Game time without the wall clock's pacing, for the waits nothing outside the game races.</summary>
-		internal static void Frames(float seconds)
-		{
-			for (float t = 0; t < seconds; t += EngineHost.FrameStep) EngineHost.Frame();
-		}
-
 		/// <summary>Loads RUNNER through the loader as HOME's mission buttons and the quest's return do, with the given start time.</summary>
 		internal static GameController Load(MISSION mission, float startTime = 0f)
 		{
@@ -92,7 +79,7 @@ namespace Tests
 			Assert.False(game.world.active);
 			Assert.Equal(-2.73f, game.world.curveController.curve._V_CW_Bend_X);
 			Assert.True(game.world.track.farthestPiece.transform.position.z >= game.world.frontBufferZ);
-			Frames(0.4f);
+			Run(0.4f);
 			Assert.Equal("narration_day", Playing("Intro"));
 
 			Do("click PlayButton");
@@ -108,7 +95,7 @@ namespace Tests
 			Assert.True(game.missionController.intro.bgTransform.position.y < 2f);
 			Assert.Equal(Host.Scenes.Runner.BaseSpeed, game.baseSpeed);
 			Assert.Equal("RUN", KidState(game));
-			Frames(3f);
+			Run(3f);
 			Assert.Equal(1f, game.missionController.cameraAnimator.speed);
 			Assert.True(game.missionController.obstaclePool.sizeInUse > 0);
 			Assert.True(game.missionController.collectiblesPool.sizeInUse > 0);
@@ -123,10 +110,10 @@ namespace Tests
 			Do("press LeftArrow");
 			Assert.Equal(HLANE.LEFT, game.character.GetCurrentLane());
 			Assert.Equal("dodge", Playing("CharacterFxSequencer"));
-			Frames(0.4f);
+			Run(0.4f);
 			Assert.Equal(-1f, kid.transform.position.x, 3);
 			Do("press LeftArrow");
-			Frames(0.4f);
+			Run(0.4f);
 			Assert.Equal(HLANE.LEFT, game.character.GetCurrentLane());
 			Assert.Equal(-1f, kid.transform.position.x, 3);
 			Do("drag Hud 200 0");
@@ -143,7 +130,7 @@ namespace Tests
 			Assert.Equal("DUCK", KidState(game));
 			Assert.Equal("slide", Playing("CharacterFxSequencer"));
 			Assert.Equal(Host.Scenes.Runner.DuckDrop, collider.localPosition);
-			Frames(1f);
+			Run(1f);
 			Assert.Equal(PRIVIVEX.Runner.Character.ActionState.RUN, game.character.state);
 
 			Globals.runnerActivatedPowerups[POWERUP.SHOES] = true;
@@ -157,7 +144,7 @@ namespace Tests
 			var game = Running(MISSION.WEEK);
 			var mc = game.missionController;
 			Globals.runnerObstacleDistance = game.world.obstacleMinDistance + 0.01f;
-			Frames(1f);
+			Run(1f);
 			Assert.Equal(game.world.obstacleMinDistance, Globals.runnerObstacleDistance);
 			var track = mc.GetTrackPool().GetListObjectsInUse()[0].Select(g => g.transform.position.z).OrderBy(z => z).ToList();
 			for (int i = 1; i < track.Count; i++) Assert.Equal(3.15f, track[i] - track[i - 1], 2);
@@ -174,25 +161,25 @@ namespace Tests
 			var game = Running(MISSION.DAY);
 			var mc = game.missionController;
 			Place(mc.collectiblesPool, "coin", 0, 1.5f);
-			Frames(0.3f);
+			Run(0.3f);
 			Assert.Equal(Host.Scenes.Runner.CoinAmount.ToString(), TextOf("ScoreText"));
 			Assert.Equal("coin_collect", Playing("FxSequencer"));
 
 			Place(mc.obstaclePool, "lowBarrier", 0, 1.5f);
-			Frames(0.3f);
+			Run(0.3f);
 			Assert.Equal(2, Globals.runnerLives);
 			Assert.True(Active("Heart0") && Active("Heart2"));
 			Assert.Equal("heart_empty", Find("Heart2").GetComponent<Image>().sprite.name);
 			Assert.Equal("barrier_hit_lost_life", Playing("FxSequencer"));
 			Assert.Equal("hint_day", Playing("QuestionsSequencer"));
-			Frames(2.1f);
+			Run(2.1f);
 			Assert.False(Active("Heart0"));
 
 			Find("QuestionsSequencer").GetComponent<AudioSource>().Stop();
 			Do("press UpArrow");
 			Place(mc.obstaclePool, "lowBarrier", 0, 1f);
 			Place(mc.obstaclePool, "highBarrier", 0, 2f);
-			Frames(0.3f);
+			Run(0.3f);
 			Assert.Equal(1, Globals.runnerLives);
 			Assert.Null(Playing("QuestionsSequencer"));
 		}
@@ -210,7 +197,7 @@ namespace Tests
 			Globals.runnerScore = 4321;
 			Place(game.missionController.obstaclePool, "wallLeft", 0, 3.5f);
 			Do("press LeftArrow");
-			Frames(0.5f);
+			Run(0.5f);
 			Assert.Equal(0, Globals.runnerLives);
 			Assert.Equal("lost_all_lives", Playing("FxSequencer"));
 			Assert.False(game.world.active || game.world.objectsEnabled);
@@ -241,7 +228,7 @@ namespace Tests
 			Globals.runnerLives = 1;
 			Globals.runnerScore = 70;
 			Place(game.missionController.obstaclePool, "highBarrier", 0, 1.5f);
-			Frames(0.3f);
+			Run(0.3f);
 			Assert.True(Active("InstantPlayScore"));
 			Assert.False(Active("HighscoresOverlay"));
 			Assert.Equal("70", TextOf("InstantPlayScoreText"));

@@ -111,9 +111,9 @@ namespace Tests
 			Assert.Null(Saying(c));
 			Do("drag Earth 600 0");
 			Assert.Equal("day_israel", Saying(c));
-			RunUntil(() => Active("IsraelFlag"), 1.5f);
-			RunUntil(() => Active("CounterPanel"), 1.5f);
-			RunUntil(() => Saying(c) == "day_find_sunrise", 2.5f);
+			Until(() => Active("IsraelFlag"), 1.5f);
+			Until(() => Active("CounterPanel"), 1.5f);
+			Until(() => Saying(c) == "day_find_sunrise", 2.5f);
 		}
 
 		[Fact]
@@ -125,11 +125,11 @@ namespace Tests
 			Run(0.6f);
 			Do("drag Earth 360 0");
 			Assert.Equal("day_sunrise_found", Saying(c));
-			RunUntil(() => Saying(c) == "day_watch_a_day", 1.5f);
+			Until(() => Saying(c) == "day_watch_a_day", 1.5f);
 			Do("click Earth");
-			RunUntil(() => Saying(c) == "say_sunrise", 1.5f);
-			RunUntil(() => Saying(c) == "day_finished", 2f);
-			RunUntil(() => Globals.currentSimulationMode == SIMULATIONMODE.PLAY, 1.5f);
+			Until(() => Saying(c) == "say_sunrise", 1.5f);
+			Until(() => Saying(c) == "day_finished", 2f);
+			Until(() => Globals.currentSimulationMode == SIMULATIONMODE.PLAY, 1.5f);
 		}
 
 		[Fact]
@@ -192,14 +192,14 @@ namespace Tests
 			DragMoon(c, DayAngle(28.8f));
 			Assert.True(Active("MonthLunarLabel"));
 			Assert.Equal("month_lunar_month", Saying(c));
-			RunUntil(() => Saying(c) == "month_go_back", 1.5f);
+			Until(() => Saying(c) == "month_go_back", 1.5f);
 			Run(1f);
 			DragMoon(c, DayAngle(1.2f));
 			Assert.Null(Saying(c));
 			DragMoon(c, 200f);
 			DragMoon(c, DayAngle(1.2f));
 			Assert.Equal("month_finished", Saying(c));
-			RunUntil(() => Globals.currentSimulationMode == SIMULATIONMODE.PLAY, 1.5f);
+			Until(() => Globals.currentSimulationMode == SIMULATIONMODE.PLAY, 1.5f);
 		}
 
 		[Fact]
@@ -224,18 +224,18 @@ namespace Tests
 			Do("click LearnButton");
 			Assert.True(Active("YearOrbitLabel"));
 			Assert.True(Active("YearIsraelFlag"));
-			RunUntil(() => !Active("YearOrbitLabel"), 1.5f);
+			Until(() => !Active("YearOrbitLabel"), 1.5f);
 			DragEarthRound(110f);
 			Assert.Null(Saying(c));
 			DragEarthRound(170f);
 			Assert.Equal("year_orbit", Saying(c));
-			RunUntil(() => Saying(c) == "year_months", 2.5f);
+			Until(() => Saying(c) == "year_months", 2.5f);
 			Run(1f);
 			DragEarthRound(170f);
 			Assert.StartsWith("say_month_", Saying(c));
 			DragEarthRound(20f);
 			Assert.Equal("year_finished", Saying(c));
-			RunUntil(() => Globals.currentSimulationMode == SIMULATIONMODE.PLAY, 1.5f);
+			Until(() => Globals.currentSimulationMode == SIMULATIONMODE.PLAY, 1.5f);
 		}
 
 		[Fact]
