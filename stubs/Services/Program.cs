@@ -112,7 +112,7 @@ namespace JiServices
 					+ "<body><p>You are signed in. You can go back to the app now.</p></body></html>");
 			else if (string.Join("/", path) == "tap")
 				SendText(ctx, 200, "text/html", "<!DOCTYPE html><html><head><title>Ji Tap</title></head>"
-					+ "<body><p>Ji Tap: more apps from Jewish Interactive.</p></body></html>");
+					+ "<body><p>Ji Tap</p></body></html>");
 			else if (string.Join("/", path) == "geo")
 				Send(ctx, 200, new
 				{
