@@ -31,10 +31,10 @@ namespace Tests
 			{ "full_moon", 15 }, { "first_quarter", 7.5f }, { "last_quarter", 22 }, { "crescent", 4 }, { "new_moon", 1 },
 		};
 
-		static string Question(SimulationsController c) { return Saying(c).Replace("_question", ""); }
+		internal static string Question(SimulationsController c) { return Saying(c).Replace("_question", ""); }
 
 		/// <summary>Drags the Earth until it shows the hour.</summary>
-		static void TurnToHour(SimulationsController c, float hour)
+		internal static void TurnToHour(SimulationsController c, float hour)
 		{
 			float turn = Mathf.DeltaAngle(c.dayAxis.transform.localEulerAngles.z, hour * 15f);
 			Do(string.Format(CultureInfo.InvariantCulture, "drag Earth {0} 0", turn / 360f * Screen.width / 0.9f));
@@ -43,14 +43,13 @@ namespace Tests
 		static Star[] Stars(string container) { return Find(container).GetComponentsInChildren<Star>(); }
 		static string StarSprite(Star s) { return s.GetComponent<Image>().sprite.name; }
 
-		/// <summary>Starts the sim tool as the runner's quest does: QUIZ_RUNNER, SIMULATIONS, SIMTOOL.</summary>
-		static SimulationsController StartQuest(MISSION mission)
+		/// <summary>Takes the runner's quest from the power-up board: QUIZ_RUNNER in the sim tool.</summary>
+		internal static SimulationsController StartQuest(MISSION mission)
 		{
-			Globals.currentMission = mission;
-			Globals.currentSimulationMode = SIMULATIONMODE.QUIZ_RUNNER;
-			Globals.currentSimToolMode = SIMTOOLMODE.SIMULATIONS;
-			Globals.currentScene = CALENDARSCENE.SIMTOOL;
-			Host.Game.Start();
+			RunnerTests.Running(mission);
+			Do("click PowerupsButton");
+			Run(0.6f);
+			Do("click QuestButton");
 			RunUntilScene("SIMTOOL");
 			Run(0.1f);
 			return Find<SimulationsController>();

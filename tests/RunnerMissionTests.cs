@@ -125,8 +125,9 @@ namespace Tests
 		}
 
 		[Fact]
-		public void TheQuestKeepsTheSkysProgressAsksForTheQuizAndTheEarnedPowerupResumesThere()
+		public void TheQuestKeepsTheSkysProgressAndAPassedQuizResumesThereWithThePowerup()
 		{
+			Settings.InstantPlay = true;
 			var game = Running(MISSION.WEEK, 0.3f);
 			Globals.runnerLives = 2;
 			Globals.runnerScore = 80;
@@ -136,19 +137,27 @@ namespace Tests
 			float sky = game.world.currentAnimationPerc;
 			Do("click QuestButton");
 			Assert.Equal(sky, Globals.runnerStartTime);
-			Assert.Equal(SIMULATIONMODE.QUIZ_RUNNER, Globals.currentSimulationMode);
-			Assert.Equal(CALENDARSCENE.SIMTOOL, Globals.currentScene);
-			Assert.Equal(Globals.INTERNAL_SCENE_LOADER, EngineHost.SceneName);
-
-			// As EARNED_POWERUP leaves them after a passed quiz.
-			Settings.Powerups.UnlockPowerup(Mission.getAssociatedPowerup(Globals.currentMission));
-			Globals.currentScene = CALENDARSCENE.RUNNER;
-			game = Load(MISSION.WEEK, Globals.runnerStartTime);
+			RunUntilScene("SIMTOOL");
+			Run(0.1f);
+			var c = Find<PRIVIVEX.SimTool.Simulation.SimulationsController>();
+			for (int i = 0; i < 3; i++)
+			{
+				Do("click AskButton");
+				QuizTests.TurnToHour(c, (System.Array.IndexOf(Host.Scenes.Simulations.WeekDays, QuizTests.Question(c)) + 0.8f) * 24f / 7f);
+				Do("click CheckButton");
+			}
+			Do("click AskButton");
+			RunUntilScene("EARNED_POWERUP");
+			Do("click ContinueButton");
+			RunUntilScene("RUNNER");
+			game = Find<GameController>();
 			EngineHost.Frame();
 			Assert.Equal(sky, game.world.currentAnimationPerc, 2);
 			Assert.False(Active("PlayButton"));
+			Until(() => Active("CountdownImage"), 1f);
 			Until(() => Active("Hud"), 4f);
 			Assert.True(Globals.runnerActivatedPowerups[POWERUP.SHOES]);
+			Assert.False(Settings.Powerups.IsLocked(POWERUP.SHOES));
 			Assert.Equal("80", TextOf("ScoreText"));
 			Assert.Equal(2, Globals.runnerLives);
 			Do("press UpArrow");
