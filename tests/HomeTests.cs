@@ -123,7 +123,7 @@ namespace Tests
 			Assert.False(Active("ResetOverlay"));
 			Assert.False(Settings.Powerups.IsLocked(POWERUP.SHOES));
 			home.showSettingsWindow("RESET_GAME");
-			Do("click ResetConfirm");
+			Find("ResetConfirm").GetComponent<Button>().onClick.Invoke();
 			Assert.True(Settings.Powerups.IsLocked(POWERUP.SHOES));
 			Assert.Equal(3, Globals.runnerLives);
 			Assert.True(Active("ResetOverlay"));
