@@ -91,7 +91,6 @@ namespace Host.Scenes
 			rootRect.pivot = Vector2.zero;
 			var t = root.transform;
 			var tool = Host.Build.Add<CalendarTool>(root);
-			tool.transitionDuration = 0.5f;
 
 			var cameraObject = Host.Build.Node("UICamera", t);
 			cameraObject.transform.localPosition = new Vector3(Screen.width / 2f, Screen.height / 2f, -10f);
