@@ -236,6 +236,10 @@ namespace Tests
 			turned = kid.containerTransform.rotation;
 			Run(0.2f);
 			Assert.Equal(turned, kid.containerTransform.rotation);
+			Do("press UpArrow");
+			Place(mc.obstaclePool, "lowBarrier", 0, 1.5f);
+			Run(0.3f);
+			Assert.Equal(3, Globals.runnerLives);
 
 			Until(() => Name(mc.endTransitionAnimator) == "OUTRO", 2f);
 			EngineHost.Frame();

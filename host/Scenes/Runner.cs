@@ -148,11 +148,14 @@ namespace Host.Scenes
 			Host.Build.Button("GoHomeButton", panel, game.GoToHomeScene, "Home");
 		}
 
-		/// <summary>The kid with his collider and model animator states; a hit goes to the game controller.</summary>
+		/// <summary>
+		/// The kid with his collider and model animator states; a hit goes to the game controller.
+		/// The collider hangs from the kid, not his model, which the month lowers for its flight.
+		/// </summary>
 		static SpaceKid BuildKid(Transform parent, GameController game)
 		{
 			var kid = Kid.Create(parent, CharacterType.Kid);
-			var collider = Host.Build.Node("KidCollider", kid.modelTransform).transform;
+			var collider = Host.Build.Node("KidCollider", kid.transform).transform;
 			Host.Build.Add<BoxCollider>(collider.gameObject, b => { b.center = new Vector3(0, 0.6f, 0); b.size = new Vector3(0.4f, 1f, 0.4f); });
 			kid.OnColliderTrigger.HostAddPersistentListener((UnityAction<Collider>)game.OnTriggeredWithKid);
 			var a = kid.modelAnimator;
