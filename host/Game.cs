@@ -33,7 +33,7 @@ namespace Host
 			EngineHost.Frame();
 		}
 
-		/// <summary>The scene's name and each active Text, Image and playing sound.</summary>
+		/// <summary>The scene's name and each active Text, Image, collider in the main camera's view and playing sound.</summary>
 		public static string Show()
 		{
 			var sb = new StringBuilder();
@@ -45,6 +45,13 @@ namespace Host
 				var image = go.GetComponent<Image>();
 				if (image != null && image.enabled)
 					sb.AppendLine("  image " + go.name + (image.sprite != null ? " [" + image.sprite.name + "]" : "") + (image.fillAmount < 1f ? " fill " + image.fillAmount.ToString("0.00") : ""));
+				var collider = go.GetComponent<Collider>();
+				if (collider != null && collider.enabled && Camera.main != null)
+				{
+					var at = Camera.main.WorldToScreenPoint(collider.bounds.center);
+					if (at.z > 0 && at.x >= 0 && at.x <= Screen.width && at.y >= 0 && at.y <= Screen.height)
+						sb.AppendLine("  object " + go.name + " at " + Mathf.RoundToInt(at.x) + ", " + Mathf.RoundToInt(at.y) + " depth " + at.z.ToString("0.0"));
+				}
 				var audio = go.GetComponent<AudioSource>();
 				if (audio != null && audio.isPlaying) sb.AppendLine("  sound " + go.name + ": " + audio.clip.name + " volume " + audio.volume.ToString("0.00"));
 			}
