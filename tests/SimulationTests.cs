@@ -213,6 +213,7 @@ namespace Tests
 			Assert.Equal(100f / 360f, perc, 3);
 			Assert.Equal(perc * months, c.yearSimulation.currentMonth, 3);
 			Assert.Equal("month_4", Sprite("WindowPrev"));
+			Assert.Equal(0f, Vector3.Distance(Quaternion.Euler(0, 0, -100f) * Vector3.right * Sims.EarthOrbit, c.earthMoonGroup.transform.position), 1);
 			Assert.Equal(0f, Mathf.DeltaAngle(perc * 131400f, c.dayAxis.transform.localEulerAngles.z), 0);
 			Assert.Equal(0f, Mathf.DeltaAngle(perc * months * 360f, c.monthOrbit.GetCurrentAngle()), 0);
 		}
@@ -231,9 +232,11 @@ namespace Tests
 			Assert.Equal("year_orbit", Saying(c));
 			Until(() => Saying(c) == "year_months", 2.5f);
 			Run(1f);
-			DragEarthRound(170f);
+			DragEarthRound(200f);
 			Assert.StartsWith("say_month_", Saying(c));
-			DragEarthRound(20f);
+			DragEarthRound(30f);
+			Assert.NotEqual("year_finished", Saying(c));
+			DragEarthRound(170f);
 			Assert.Equal("year_finished", Saying(c));
 			Until(() => Globals.currentSimulationMode == SIMULATIONMODE.PLAY, 1.5f);
 		}

@@ -106,11 +106,12 @@ namespace Host.Scenes
 					u.EARTH_ORBIT = Art.Clip("earth_orbit", 2f);
 				});
 
-				// The Sun, the Earth's orbit round it and the cues its animation moves.
+				// The Sun, the Earth's orbit round it (one clockwise turn of the pivot) and the cues it carries.
 				c.sunLight = new TransformInfo { transform = Host.Build.Node("SunLight", root).transform };
 				var pivot = Host.Build.Node("EarthPivotSun", root);
 				c.earthPivotSun = new TransformInfo { transform = pivot.transform };
-				c.earthOrbitAnimator = States(pivot, "EarthPivotSunAnimation");
+				c.earthOrbitAnimator = Host.Build.Add<Animator>(pivot);
+				c.earthOrbitAnimator.HostAddState("EarthPivotSunAnimation", 1f).HostTurn(pivot.transform, Vector3.zero, new Vector3(0, 0, -360));
 				var cueEarth = Host.Build.Node("CueEarth", pivot.transform);
 				cueEarth.transform.position = new Vector3(EarthOrbit, 0, 0);
 				var cueLight = Host.Build.Node("CueLight", pivot.transform);

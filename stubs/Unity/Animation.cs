@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's Animator: a small state machine that the host fills per
 // animator (states with a name and a length, StateMachineBehaviours, animation events, a next
-// state, a clip's moves of a transform), entered by SetTrigger and Play.
+// state, a clip's moves and turns of a transform), entered by SetTrigger and Play.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -52,14 +52,22 @@ namespace UnityEngine
 			moves.Add(new AnimatorMove { target = target, from = from, to = to });
 			return this;
 		}
+
+		/// <summary>The host's animator data: the state's clip turns a transform under the animator from one local rotation (Euler angles) to another.</summary>
+		public AnimatorState HostTurn(Transform target, Vector3 from, Vector3 to)
+		{
+			moves.Add(new AnimatorMove { target = target, from = from, to = to, turn = true });
+			return this;
+		}
 	}
 
-	/// <summary>A clip's position curve: the target's local position over the state's normalized time.</summary>
+	/// <summary>A clip's position curve, or with turn its rotation curve: the target's local position (or Euler angles) over the state's normalized time.</summary>
 	[Serializable]
 	public class AnimatorMove
 	{
 		public Transform target;
 		public Vector3 from, to;
+		public bool turn;
 	}
 
 	public class Animator : Behaviour, IEngineUpdate
@@ -103,7 +111,9 @@ namespace UnityEngine
 
 		void Pose()
 		{
-			foreach (var m in current.moves) m.target.localPosition = Vector3.Lerp(m.from, m.to, Mathf.Clamp01(Normalized));
+			foreach (var m in current.moves)
+				if (m.turn) m.target.localEulerAngles = Vector3.Lerp(m.from, m.to, Mathf.Clamp01(Normalized));
+				else m.target.localPosition = Vector3.Lerp(m.from, m.to, Mathf.Clamp01(Normalized));
 		}
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return Info(current, Normalized); }
