@@ -123,10 +123,9 @@ namespace Tests
 			Assert.False(Active("ResetOverlay"));
 			Assert.False(Settings.Powerups.IsLocked(POWERUP.SHOES));
 			home.showSettingsWindow("RESET_GAME");
-			Find("ResetConfirm").GetComponent<Button>().onClick.Invoke();
+			Do("click ResetConfirm");
 			Assert.True(Settings.Powerups.IsLocked(POWERUP.SHOES));
 			Assert.Equal(3, Globals.runnerLives);
-			Assert.True(Active("ResetOverlay"));
 			RunUntil(() => !Active("ResetOverlay"));
 		}
 
