@@ -1,5 +1,6 @@
 // Stand-in for Unity's UI: Graphic, Text (preferredHeight from its line count), Image, Button,
-// Toggle, ScrollRect, Scrollbar, Canvas, GraphicRaycaster and the EventSystems drag interfaces.
+// Toggle, ScrollRect, Scrollbar, Canvas, GraphicRaycaster, RectTransformUtility (a screen point onto a
+// rect through its camera) and the EventSystems drag interfaces.
 // Nothing is drawn.
 using System;
 using UnityEngine.Events;
