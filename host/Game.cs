@@ -45,9 +45,9 @@ namespace Host
 				var image = go.GetComponent<Image>();
 				if (image != null && image.enabled)
 					sb.AppendLine("  image " + go.name + (image.sprite != null ? " [" + image.sprite.name + "]" : "") + (image.fillAmount < 1f ? " fill " + image.fillAmount.ToString("0.00") : ""));
-				var collider = go.GetComponent<Collider>();
-				if (collider != null && collider.enabled && Camera.main != null)
+				foreach (var collider in go.GetComponents<Collider>())
 				{
+					if (!collider.enabled || Camera.main == null) continue;
 					var at = Camera.main.WorldToScreenPoint(collider.bounds.center);
 					if (at.z > 0 && at.x >= 0 && at.x <= Screen.width && at.y >= 0 && at.y <= Screen.height)
 						sb.AppendLine("  object " + go.name + " at " + Mathf.RoundToInt(at.x) + ", " + Mathf.RoundToInt(at.y) + " depth " + at.z.ToString("0.0"));
