@@ -4,6 +4,7 @@ using System;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using PRIVIVEX.Interactions;
 
 namespace Host
 {
@@ -40,6 +41,26 @@ namespace Host
 		public static Image Picture(string name, Transform parent, string sprite = null)
 		{
 			return Add<Image>(UiNode(name, parent), i => i.sprite = sprite == null ? null : Art.Sprite(sprite));
+		}
+
+		/// <summary>The event with a listener as the inspector holds it.</summary>
+		public static T Persist<T>(T evt, Delegate listener) where T : UnityEventBase
+		{
+			evt.HostAddPersistentListener(listener);
+			return evt;
+		}
+
+		/// <summary>A ToggleButton on a button, its sprites named name + the two suffixes, its toggledEvent listener as the inspector holds it.</summary>
+		public static ToggleButton Toggle(string name, Transform parent, UnityAction toggled, string selectedSuffix, string deselectedSuffix, bool startSelected = false)
+		{
+			var button = Button(name, parent, null);
+			return Add<ToggleButton>(button.gameObject, t =>
+			{
+				t.selectedSprite = Art.Sprite(name + selectedSuffix);
+				t.deselectedSprite = Art.Sprite(name + deselectedSuffix);
+				t.startSelected = startSelected;
+				if (toggled != null) t.toggledEvent.HostAddPersistentListener(toggled);
+			});
 		}
 
 		/// <summary>A button with an image, a label and its onClick listener as the inspector holds it.</summary>

@@ -62,20 +62,6 @@ namespace Host.Scenes
 			return go;
 		}
 
-		static void Persist(UnityEngine.Events.UnityEventBase evt, Delegate listener) { evt.HostAddPersistentListener(listener); }
-
-		static ToggleButton Toggle(string name, Transform parent, UnityAction toggled, bool startSelected = false)
-		{
-			var button = Host.Build.Button(name, parent, null);
-			return Host.Build.Add<ToggleButton>(button.gameObject, t =>
-			{
-				t.selectedSprite = Art.Sprite(name + "_on");
-				t.deselectedSprite = Art.Sprite(name + "_off");
-				t.startSelected = startSelected;
-				if (toggled != null) t.toggledEvent.HostAddPersistentListener(toggled);
-			});
-		}
-
 		static Sprite[] Sprites(string prefix, int count)
 		{
 			return Enumerable.Range(1, count).Select(i => Art.Sprite(prefix + i)).ToArray();
@@ -175,7 +161,7 @@ namespace Host.Scenes
 			nav.futureYears = 5;
 			nav.pastYears = 5;
 			nav.firstMonthOfYear = Month.Tishre;
-			nav.inIsraelToggle = Toggle("IsraelToggle", nav.transform, tool.IsraelSettingsChanged);
+			nav.inIsraelToggle = Host.Build.Toggle("IsraelToggle", nav.transform, tool.IsraelSettingsChanged, "_on", "_off");
 			nav.todayButton = Host.Build.Button("TodayButton", nav.transform, Call<TopNavController>(nav, nameof(TodayPressed)), "Today");
 			nav.hDayPicker = Picker("hDay", nav, 100f);
 			nav.hMonthPicker = Picker("hMonth", nav, 120f);
@@ -209,7 +195,7 @@ namespace Host.Scenes
 			{
 				r.content = content;
 				r.viewport = viewport;
-				Persist(r.onValueChanged, (UnityAction<Vector2>)controller.OnScrollChanged);
+				Host.Build.Persist(r.onValueChanged, (UnityAction<Vector2>)controller.OnScrollChanged);
 			});
 			controller.pickerId = id;
 			controller.selectedColor = Color.white;
@@ -219,7 +205,7 @@ namespace Host.Scenes
 			controller.velocityThreshhold = 100f;
 			controller.cellSize = new Vector2(width, PickerCellHeight);
 			controller.textAlignment = TextAnchor.MiddleCenter;
-			Persist(controller.onSnappedEvent, (UnityAction<string, int, string>)nav.OnTextChosen);
+			Host.Build.Persist(controller.onSnappedEvent, (UnityAction<string, int, string>)nav.OnTextChosen);
 			return controller;
 		}
 
@@ -308,7 +294,7 @@ namespace Host.Scenes
 			day.chagHeaderTextImage = Host.Build.Picture("ChagHeader", t);
 			day.chagIcon = Host.Build.Picture("ChagIcon", t);
 			day.moonUI = Host.Build.Add<MoonUI>(Host.Build.Picture("Moon", t).gameObject, m => m.moonImages = Sprites("moon_", 29));
-			day.isAdvancedButton = Toggle("AdvancedButton", t, tool.MissionChanged);
+			day.isAdvancedButton = Host.Build.Toggle("AdvancedButton", t, tool.MissionChanged, "_on", "_off");
 			day.advancedButton = day.isAdvancedButton.GetComponent<Button>();
 			day.lagBOmerHeaderTextImage = Art.Sprite("chag_header_LAG_BOMER");
 			day.lagBOmerIcon = Art.Sprite("chag_icon_LAG_BOMER");
@@ -332,12 +318,12 @@ namespace Host.Scenes
 			{
 				p.velocityThreshhold = 100f;
 				p.cellsContainer = cells;
-				Persist(p.onSnappedEvent, (UnityAction<int, GameObject>)day.WeatherChange);
+				Host.Build.Persist(p.onSnappedEvent, (UnityAction<int, GameObject>)day.WeatherChange);
 			});
 			day.weatherScrollRect = Host.Build.Add<ScrollRect>(strip.gameObject, r =>
 			{
 				r.content = content; r.viewport = viewport; r.horizontal = true; r.vertical = false;
-				Persist(r.onValueChanged, (UnityAction<Vector2>)picker.OnScrollChanged);
+				Host.Build.Persist(r.onValueChanged, (UnityAction<Vector2>)picker.OnScrollChanged);
 			});
 			for (int i = 0; i < Weathers.Length; i++)
 			{
@@ -445,14 +431,14 @@ namespace Host.Scenes
 			Host.Build.Add<ScrollRect>(pickerRect.gameObject, r =>
 			{
 				r.content = contentRect;
-				Persist(r.onValueChanged, (UnityAction<Vector2>)picker.OnScrollChanged);
+				Host.Build.Persist(r.onValueChanged, (UnityAction<Vector2>)picker.OnScrollChanged);
 			});
 			picker.UICamera = tool.UICanvasCamera;
 			picker.calendarTool = tool;
 			picker.monthViewController = view;
 			picker.scrollContent = content;
 			picker.velocityThreshhold = 100f;
-			Persist(picker.onSnappedEvent, (UnityAction<int, Month>)view.OnMonthSquaresChosen);
+			Host.Build.Persist(picker.onSnappedEvent, (UnityAction<int, Month>)view.OnMonthSquaresChosen);
 			content.monthPicker = picker;
 			view.monthPicker = picker;
 
@@ -473,8 +459,8 @@ namespace Host.Scenes
 			((RectTransform)go.transform).sizeDelta = new Vector2(2 * radius, 2 * radius);
 			Host.Build.Add<CircleCollider2D>(go, c => c.radius = radius);
 			var wheel = Host.Build.Add<T>(go);
-			Persist(wheel.onRotateState, rotateState);
-			if (tap != null) Persist(wheel.onTap, tap);
+			Host.Build.Persist(wheel.onRotateState, rotateState);
+			if (tap != null) Host.Build.Persist(wheel.onTap, tap);
 			return wheel;
 		}
 
@@ -522,9 +508,9 @@ namespace Host.Scenes
 			view.chagimWheelRegular = Wheel<YearWheel>("ChagimWheelRegular", c, 160f, view.InnerRotate);
 			view.chagimWheelLeap = Wheel<YearWheel>("ChagimWheelLeap", c, 160f, view.InnerRotate);
 			view.weatherWheelInIsrael = Wheel<YearWheel>("IsraelWeatherWheel", c, 100f, view.InnerRotate);
-			view.israelWeatherToggle = Toggle("IsraelWeatherToggle", go.transform, view.resetVisibility, true);
-			view.homeWeatherToggle = Toggle("HomeWeatherToggle", go.transform, view.resetVisibility, true);
-			view.chagimToggle = Toggle("ChagimToggle", go.transform, view.resetVisibility, true);
+			view.israelWeatherToggle = Host.Build.Toggle("IsraelWeatherToggle", go.transform, view.resetVisibility, "_on", "_off", true);
+			view.homeWeatherToggle = Host.Build.Toggle("HomeWeatherToggle", go.transform, view.resetVisibility, "_on", "_off", true);
+			view.chagimToggle = Host.Build.Toggle("ChagimToggle", go.transform, view.resetVisibility, "_on", "_off", true);
 			return view;
 		}
 	}

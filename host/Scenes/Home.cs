@@ -28,12 +28,6 @@ namespace Host.Scenes
 		/// </summary>
 		public static readonly Vector3 MapSize = new Vector3(720f, 360f, 0f) * (10f * Mathf.Tan(30f * Mathf.Deg2Rad) / 384f) + Vector3.forward;
 
-		static T Persist<T>(T evt, Delegate listener) where T : UnityEngine.Events.UnityEventBase
-		{
-			evt.HostAddPersistentListener(listener);
-			return evt;
-		}
-
 		public static void Build()
 		{
 			var camera = Host.Build.Node("Main Camera");
@@ -126,8 +120,8 @@ namespace Host.Scenes
 			login.AvatarNameText = Host.Build.Label("AvatarName", canvas);
 			login.webServer = Host.Build.Add<WebServer>(Host.Build.Node("WebServer"), w =>
 			{
-				Persist(w.onResponse, (UnityAction<string>)login.OnWebServerResponse);
-				Persist(w.onError, (UnityAction)login.OnWebServerError);
+				Host.Build.Persist(w.onResponse, (UnityAction<string>)login.OnWebServerResponse);
+				Host.Build.Persist(w.onError, (UnityAction)login.OnWebServerError);
 			});
 			login.initialScreen = Host.Build.UiNode("LoginInitial", t);
 			Host.Build.Label("LoginTitle", login.initialScreen.transform, "Sign in to save your avatar and scores");
@@ -144,7 +138,7 @@ namespace Host.Scenes
 			{
 				Host.Build.Add<Image>(r.gameObject, i => i.sprite = Art.Sprite("rocket"));
 				((RectTransform)r.transform).anchoredPosition = new Vector2(0, -200);
-				Persist(r.OnRocketComplete, (UnityAction)home.LoginComplete);
+				Host.Build.Persist(r.OnRocketComplete, (UnityAction)home.LoginComplete);
 			});
 			login.errorScreen = Host.Build.UiNode("LoginError", t);
 			Host.Build.Label("LoginErrorText", login.errorScreen.transform, "Sign-in failed.");
@@ -182,9 +176,9 @@ namespace Host.Scenes
 			{
 				r.viewport = (RectTransform)view.transform;
 				r.content = (RectTransform)scores.scoresContainer.transform;
-				Persist(r.onValueChanged, (UnityAction<Vector2>)scores.redraw);
+				Host.Build.Persist(r.onValueChanged, (UnityAction<Vector2>)scores.redraw);
 			});
-			Host.Build.Add<ScollerOverride>(view, o => Persist(o.OnDragFinished, (UnityAction)scores.checkForNewData));
+			Host.Build.Add<ScollerOverride>(view, o => Host.Build.Persist(o.OnDragFinished, (UnityAction)scores.checkForNewData));
 			scores.verticalScrollbar = Host.Build.Add<Scrollbar>(Host.Build.UiNode("ScoresScrollbar", scores.transform)).gameObject;
 			if (close != null) Host.Build.Button("HighscoresClose", scores.transform, close, "Close");
 			return scores;
@@ -198,7 +192,7 @@ namespace Host.Scenes
 			location.tzLookup = Host.Build.Add<TimeZoneLookup>(Host.Build.Node("TimeZoneLookup"), z =>
 			{
 				z.zoneTable = new TextAsset(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "GeoTimeZone", "zone1970.tab")));
-				Persist(z.OnDataLoaded, (UnityAction)location.TimezoneDataLoaded);
+				Host.Build.Persist(z.OnDataLoaded, (UnityAction)location.TimezoneDataLoaded);
 			});
 			location.LoadingTimezoneWait = Host.Build.UiNode("LoadingTimezoneWait", t);
 			Host.Build.Label("LoadingTimezoneText", location.LoadingTimezoneWait.transform, "Loading time zones...");
@@ -217,9 +211,9 @@ namespace Host.Scenes
 			{
 				g.locationSettings = location;
 				g.timeoutForService = 10f;
-				Persist(g.OnGotCachedSettings, (UnityAction<GeoSerialized>)(x => location.Show("AUTO_CACHE_SUCCESS")));
-				Persist(g.OnGotNewSettings, (UnityAction<GeoSerialized>)location.GotUpdatedLocation);
-				Persist(g.OnGotFailedSettings, (UnityAction)(() => location.Show("MANUAL_START")));
+				Host.Build.Persist(g.OnGotCachedSettings, (UnityAction<GeoSerialized>)(x => location.Show("AUTO_CACHE_SUCCESS")));
+				Host.Build.Persist(g.OnGotNewSettings, (UnityAction<GeoSerialized>)location.GotUpdatedLocation);
+				Host.Build.Persist(g.OnGotFailedSettings, (UnityAction)(() => location.Show("MANUAL_START")));
 			});
 			Host.Build.Label("AutoLocationText", location.getAutoWindow.transform, "Finding your location...");
 			Host.Build.Button("AutoToManualButton", location.getAutoWindow.transform, location.getAutoWindow.AbortToManual, "Choose on the map");
@@ -248,7 +242,7 @@ namespace Host.Scenes
 				m.InstructionString = "Click on the map where you live";
 				m.currentLocationName = Host.Build.Label("ManualLocationText", m.transform);
 				m.applyButton = Host.Build.Button("ApplyLocationButton", m.transform, m.TryToSet, "Apply").gameObject;
-				Persist(m.OnGotNewSettings, (UnityAction<GeoSerialized>)location.GotUpdatedLocation);
+				Host.Build.Persist(m.OnGotNewSettings, (UnityAction<GeoSerialized>)location.GotUpdatedLocation);
 				Host.Build.Button("ManualCloseButton", m.transform, () => location.Show("MANUAL_CLOSE"), "Close");
 			});
 			return location;

@@ -72,12 +72,6 @@ namespace Host.Scenes
 			return EngineHost.MakeTemplate(Build.Node(name));
 		}
 
-		static T Persist<T>(T evt, Delegate listener) where T : UnityEventBase
-		{
-			evt.HostAddPersistentListener(listener);
-			return evt;
-		}
-
 		/// <summary>A piece prefab with a renderer of the given local box.</summary>
 		static GameObject Piece<T>(string name, Bounds bounds, Action<T> set = null) where T : BasePiece
 		{
@@ -195,9 +189,9 @@ namespace Host.Scenes
 			run.events.Add((1f, "RunEnded", null));
 			Build.Add<MissionAnimationDispatcher>(sky, d =>
 			{
-				Persist(d.onStartQuestion, (UnityAction<string>)mc.startQuestion);
-				Persist(d.onCustomMessage, (UnityAction<string>)mc.CustomAnimatorMessage);
-				Persist(d.onRunEnded, (UnityAction)mc.PlayEnding);
+				Host.Build.Persist(d.onStartQuestion, (UnityAction<string>)mc.startQuestion);
+				Host.Build.Persist(d.onCustomMessage, (UnityAction<string>)mc.CustomAnimatorMessage);
+				Host.Build.Persist(d.onRunEnded, (UnityAction)mc.PlayEnding);
 			});
 			mc.environmentAnimators = new[] { sky.GetComponent<Animator>() };
 
@@ -209,10 +203,10 @@ namespace Host.Scenes
 		{
 			return Build.Add<RocketDispatcher>(go, r =>
 			{
-				if (doorsClosed != null) Persist(r.OnDoorsClosed, doorsClosed);
-				if (startEngine != null) Persist(r.OnStartEngine, startEngine);
-				if (stopEngine != null) Persist(r.OnStopEngine, stopEngine);
-				Persist(r.OnNextMission, nextMission);
+				if (doorsClosed != null) Host.Build.Persist(r.OnDoorsClosed, doorsClosed);
+				if (startEngine != null) Host.Build.Persist(r.OnStartEngine, startEngine);
+				if (stopEngine != null) Host.Build.Persist(r.OnStopEngine, stopEngine);
+				Host.Build.Persist(r.OnNextMission, nextMission);
 			});
 		}
 
@@ -253,7 +247,7 @@ namespace Host.Scenes
 				var doors = Build.Node("Doors", t);
 				doors.transform.position = new Vector3(0, 0, 30f);
 				mc.doorsAnimator = Build.Add<Animator>(doors);
-				Build.Add<MissionAnimationDispatcher>(doors, d => Persist(d.onCustomMessage, (UnityAction<string>)mc.CustomAnimatorMessage));
+				Build.Add<MissionAnimationDispatcher>(doors, d => Host.Build.Persist(d.onCustomMessage, (UnityAction<string>)mc.CustomAnimatorMessage));
 				var friend = Kid.Character<FriendKid>(doors.transform, CharacterType.SPACEKID, "Friend", k => { });
 				friend.transform.localPosition = new Vector3(1f, 0, 5f);
 				friend.modelAnimator.HostAddState("IDLE", 1f);
@@ -277,7 +271,7 @@ namespace Host.Scenes
 				{
 					s.canvas = Build.Add<Canvas>(shabbos, c => c.renderMode = RenderMode.ScreenSpaceCamera);
 					s.BGImage = Build.Picture("ShabbosImage", shabbos.transform, "shabbos");
-					Persist(s.OnTransitionsFinished, (UnityAction)mc.PlayEnding);
+					Host.Build.Persist(s.OnTransitionsFinished, (UnityAction)mc.PlayEnding);
 				});
 				mc.endTransition = Build.Node("EndTransition", t);
 				mc.endTransitionAnimator = Build.Add<Animator>(mc.endTransition);
@@ -304,7 +298,7 @@ namespace Host.Scenes
 				outro.events.Add((0.6f, "DoorsClosed", null));
 				outro.events.Add((0.7f, "StartEngine", null));
 				outro.events.Add((1f, "NextMission", null));
-				Build.Add<MissionAnimationDispatcher>(end, d => Persist(d.onCustomMessage, (UnityAction<string>)mc.CustomAnimatorMessage));
+				Build.Add<MissionAnimationDispatcher>(end, d => Host.Build.Persist(d.onCustomMessage, (UnityAction<string>)mc.CustomAnimatorMessage));
 				Rocket(end, mc.onDoorsClosed, mc.onStartEngine, mc.onStopEngine, mc.nextMission);
 			});
 		}

@@ -12,17 +12,6 @@ namespace Host.Scenes
 {
 	public static class SimTool
 	{
-		static ToggleButton Toggle(string name, Transform parent, UnityAction toggled)
-		{
-			var button = Host.Build.Button(name, parent, null);
-			return Host.Build.Add<ToggleButton>(button.gameObject, t =>
-			{
-				t.selectedSprite = Art.Sprite(name + "_selected");
-				t.deselectedSprite = Art.Sprite(name);
-				t.toggledEvent.HostAddPersistentListener(toggled);
-			});
-		}
-
 		public static void Build()
 		{
 			var overlayObject = Host.Build.UiNode("MenuOverlay");
@@ -47,9 +36,9 @@ namespace Host.Scenes
 
 			var items = (RectTransform)Host.Build.UiNode("MenuItems", canvas).transform;
 			overlay.layoutItemsRectTransform = items;
-			overlay.dayToggle = Toggle("DayToggle", items, () => overlay.ChangeMission("day"));
-			overlay.monthToggle = Toggle("MonthToggle", items, () => overlay.ChangeMission("month"));
-			overlay.yearToggle = Toggle("YearToggle", items, () => overlay.ChangeMission("year"));
+			overlay.dayToggle = Host.Build.Toggle("DayToggle", items, () => overlay.ChangeMission("day"), "_selected", "");
+			overlay.monthToggle = Host.Build.Toggle("MonthToggle", items, () => overlay.ChangeMission("month"), "_selected", "");
+			overlay.yearToggle = Host.Build.Toggle("YearToggle", items, () => overlay.ChangeMission("year"), "_selected", "");
 			overlay.simulationPlayText = Host.Build.Button("PlayButton", items, () => overlay.ChangeSimulationMode("play"), "Play").GetComponentInChildren<Text>();
 			overlay.simulationLearnText = Host.Build.Button("LearnButton", items, () => overlay.ChangeSimulationMode("learn"), "Learn").GetComponentInChildren<Text>();
 			overlay.simulationQuizText = Host.Build.Button("QuizButton", items, () => overlay.ChangeSimulationMode("quiz"), "Quiz").GetComponentInChildren<Text>();
