@@ -45,10 +45,17 @@ namespace PRIVIVEX
 			public void Free()
 			{
 				// Unload(true) also destroys assets already loaded from the bundle, so anything
-				// taken from objects becomes invalid.
+				// taken from objects becomes invalid. Once loading has unloaded the bundle with
+				// false, the assets it kept are destroyed here one by one.
 				if (_bundle != null) {
 					_bundle.Unload(true);
 					_bundle = null;
+				}
+				if (_objects != null) {
+					foreach (Object asset in _objects.sprites.Values) Destroy(asset);
+					foreach (Object asset in _objects.textures.Values) Destroy(asset);
+					foreach (Object asset in _objects.audioClips.Values) Destroy(asset);
+					foreach (Object asset in _objects.texts.Values) Destroy(asset);
 				}
 				_objects = null;
 			}

@@ -67,7 +67,8 @@ namespace PRIVIVEX
 				// Read before the request so the reply can be checked against the same login.
 				string jwt = Settings.Api.loginJwt;
 				
-				if(!context.config.suppressJwt && jwt != string.Empty){
+				// A request without form data is sent as a plain GET, with no jwt.
+				if(!context.config.suppressJwt && jwt != string.Empty && context.config.data != null){
 					context.config.data.AddField("jwt", jwt);
 				}
 				
@@ -140,6 +141,8 @@ namespace PRIVIVEX
 					if(OnApiFinished != null){
 						OnApiFinished.Invoke(context);
 					}
+					// A finished call releases its request and leaves the list.
+					StopCall(context);
 				}
 				
 				yield return null;

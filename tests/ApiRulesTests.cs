@@ -68,6 +68,19 @@ namespace Tests
 		}
 
 		[Fact]
+		public void ARequestWithoutFormDataStillReportsWhenSignedIn()
+		{
+			StartHome();
+			Settings.Api.SetLoginJwt(Jwt("1"));
+			Environment.SetEnvironmentVariable("JI_SERVICES_URL", ServeOnce("{\"ok\":1}"));
+			var api = Find<SimpleApiWindow>();
+			bool finished = false;
+			api.OnApiFinished.AddListener(_ => finished = true);
+			api.CallService(new RequestConfig { url = "jicalendar/highscores-list", data = null });
+			RunUntil(() => finished);
+		}
+
+		[Fact]
 		public void StatusCodesReadFromRepliesAndShowTheirTexts()
 		{
 			Assert.Equal("No authorization... maybe sign in under a different account?", StatusCode.fromJsonNode(JSON.Parse("{\"code\":\"AUTH\"}")).ToString());

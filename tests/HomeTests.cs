@@ -73,6 +73,12 @@ namespace Tests
 			Do("click ResetConfirm");
 			Assert.False(Active("ResetOverlay"));
 			Assert.Equal(0, Settings.Avatar.GetStyle(PRIVIVEX.Settings_Helper.Avatar.STYLE.SUIT));
+
+			StoreJerusalem();
+			int answered = 0;
+			Find<SimpleApiWindow>().GetAllPreferences(_ => answered++);
+			Find<SimpleApiWindow>().GetCountryCode(_ => answered++);
+			Assert.Equal(2, answered);
 		}
 
 		[Fact]

@@ -79,6 +79,21 @@ namespace Tests
 		}
 
 		[Fact]
+		public void EachMapPickLooksUpItsOwnElevation()
+		{
+			StartHome();
+			var location = Find<HomeController>().locationSettings;
+			foreach (var (click, elevation) in new[] { ("click WorldMap 70 64", "Elevation: 5"), ("click WorldMap -148 81", "Elevation: 10") })
+			{
+				location.Show("MANUAL_START");
+				RunUntil(() => Active("ManualLocationWindow"));
+				Do(click);
+				Do("click ApplyLocationButton");
+				RunUntil(() => Active("ShowLocationWindow") && TextOf("ElevationText") == elevation);
+			}
+		}
+
+		[Fact]
 		public void TheStoredLocationGivesTheZmanimLocationAndPowerupsCanBeLockedAgain()
 		{
 			var file = System.IO.Path.GetTempFileName();

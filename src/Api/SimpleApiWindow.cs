@@ -1,6 +1,7 @@
 using UnityEngine;
 using SimpleJSON;
 using System.Security.Cryptography;
+using System.Globalization;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using PRIVIVEX.Utils;
@@ -44,7 +45,8 @@ namespace PRIVIVEX.Api
 			RequestConfig config = new RequestConfig();
 			config.callbackOnSuccess = delegate(JSONNode jsonData)
 			{
-				if (applyCloudPreferences(jsonData))
+				// Instant play answers with no data, so there is nothing to apply.
+				if (jsonData == null || applyCloudPreferences(jsonData))
 					callback(jsonData);
 				else
 					ApiFail(null, new StatusCode("TECHNICAL"));
@@ -100,11 +102,11 @@ namespace PRIVIVEX.Api
 			RequestConfig config = new RequestConfig();
 			config.isExternal = true;
 			config.data = null;
-			config.url = "https://maps.googleapis.com/maps/api/geocode/json?latlng=" + gc.latitude.ToString() + "," + gc.longitude.ToString() + "&result_type=country&key=YOUR_GOOGLE_API_KEY";
+			config.url = "https://maps.googleapis.com/maps/api/geocode/json?latlng=" + gc.latitude.ToString(CultureInfo.InvariantCulture) + "," + gc.longitude.ToString(CultureInfo.InvariantCulture) + "&result_type=country&key=YOUR_GOOGLE_API_KEY";
 			config.callbackOnSuccess = callback;
 			config.callbackOnSuccess = delegate(JSONNode jsonData)
 			{
-				if (applyCountryCode(jsonData))
+				if (jsonData == null || applyCountryCode(jsonData))
 				{
 					callback(jsonData);
 				}

@@ -178,39 +178,52 @@ namespace PRIVIVEX.Api
 					byte[] bytes = new byte[4092];
 					Socket socket = tcpListener.AcceptSocket();
 					state = STATE.COLLECTING;
-					do {
-						if (socket.Connected && socket.Available > 0)
-						{
-							bytesRec = socket.Receive(bytes);
-							if(bytesRec > 0)
+					// A failed receive or an unreadable request ends in ERROR, and the socket is
+					// closed however the request ends.
+					try
+					{
+						do {
+							if (socket.Connected && socket.Available > 0)
 							{
-								string data = Encoding.ASCII.GetString(bytes, 0, bytesRec);
-								allRequestData += data;
-							}
-						}
-						else
-						{
-							bytesRec = 0;
-						}
-						if(!socket.Connected)
-							state = STATE.FINISHED;
-						else if (bytesRec > 0 && allRequestData.Length > 3)
-						{
-							if (allRequestData.IndexOf("GET") == 0)
-							{
-								ParseContentFromGet();
+								bytesRec = socket.Receive(bytes);
+								if(bytesRec > 0)
+								{
+									string data = Encoding.ASCII.GetString(bytes, 0, bytesRec);
+									allRequestData += data;
+								}
 							}
 							else
 							{
-								ParseContentFromForm();
+								bytesRec = 0;
 							}
-							if (content != string.Empty)
+							if(!socket.Connected)
+								state = STATE.FINISHED;
+							else if (bytesRec > 0 && allRequestData.Length > 3)
 							{
-								socket.Send(Encoding.ASCII.GetBytes(_responseToSend));
-								socket.Close();
+								if (allRequestData.IndexOf("GET") == 0)
+								{
+									ParseContentFromGet();
+								}
+								else
+								{
+									ParseContentFromForm();
+								}
+								if (content != string.Empty)
+								{
+									socket.Send(Encoding.ASCII.GetBytes(_responseToSend));
+									socket.Close();
+								}
 							}
-						}
-					} while (state == STATE.COLLECTING);
+						} while (state == STATE.COLLECTING);
+					}
+					catch (System.Exception)
+					{
+						state = STATE.ERROR;
+					}
+					finally
+					{
+						socket.Close();
+					}
 				}
 			}
 			tcpListener.Stop();

@@ -53,10 +53,12 @@ namespace PRIVIVEX.Home.Location
 		}
 
 		/// <summary>
-		/// Safe to call more than once, because each handle is nulled after it is released.
+		/// Safe to call more than once, because each handle is nulled after it is released and
+		/// stopping the location service again does nothing.
 		/// </summary>
 		public void ClearRequest()
 		{
+			Input.location.Stop();
 			if (www != null)
 			{
 				www.Dispose();
@@ -130,21 +132,25 @@ namespace PRIVIVEX.Home.Location
 			{
 				locationService.Start();
 
-				// Waits only while initializing. lastData is read whatever status follows.
+				// Waits only while initializing. lastData is read only once the service runs;
+				// otherwise the IP lookup below is tried.
 				while(locationService.status == LocationServiceStatus.Initializing)
 				{
 					yield return null;
 				}
 
-				var locationInfo = locationService.lastData;
-				geoSerialized = new GeoSerialized();
-				geoSerialized.latitude = locationInfo.latitude;
-				geoSerialized.longitude = locationInfo.longitude;
-				geoSerialized.elevation = locationInfo.altitude;
+				if (locationService.status == LocationServiceStatus.Running)
+				{
+					var locationInfo = locationService.lastData;
+					geoSerialized = new GeoSerialized();
+					geoSerialized.latitude = locationInfo.latitude;
+					geoSerialized.longitude = locationInfo.longitude;
+					geoSerialized.elevation = locationInfo.altitude;
 
-				Analytics.CustomEvent("LOCATION_AUTO_TYPE", new Dictionary<string, object>() {
-						{"type", "gps"}
-					});
+					Analytics.CustomEvent("LOCATION_AUTO_TYPE", new Dictionary<string, object>() {
+							{"type", "gps"}
+						});
+				}
 			}
 
 			if (geoSerialized == null) {

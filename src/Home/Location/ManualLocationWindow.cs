@@ -57,6 +57,9 @@ namespace PRIVIVEX.Home.Location
 		void OnProvinceClick(int provinceIndex, int regionIndex)
 		{
 			province = map.provinces[provinceIndex];
+			// A new pick starts from a new location, so no elevation or other value of an
+			// earlier pick carries over.
+			geoSerialized = new GeoSerialized();
 
 			// cursorLocation runs from -0.5 to 0.5 on each axis. For example y=0.25 gives latitude
 			// 45, and x=0.25 gives 360*0.75-180 = longitude 90.
@@ -107,8 +110,8 @@ namespace PRIVIVEX.Home.Location
 			Analytics.CustomEvent("LOCATION_MANUAL_SELECTED");
 			if (OnGotNewSettings != null)
 			{
-				// The same instance is passed on every apply, so listeners receive later changes
-				// to it.
+				// Each pick makes a new instance, so later picks do not change one already
+				// passed on.
 				OnGotNewSettings.Invoke(geoSerialized);
 			}
 		}

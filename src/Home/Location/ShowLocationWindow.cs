@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 using PRIVIVEX.Settings_Helper;
@@ -111,7 +112,7 @@ namespace PRIVIVEX.Home.Location
 			Debug.LogFormat("Since elevation is 0, attempting to improve accuracy of elevation via google maps...");
 
 			var url = "https://maps.googleapis.com/maps/api/elevation/json?locations=" +
-				geoSerialized.latitude.ToString() + "," + geoSerialized.longitude.ToString() +
+				geoSerialized.latitude.ToString(CultureInfo.InvariantCulture) + "," + geoSerialized.longitude.ToString(CultureInfo.InvariantCulture) +
 				"&key=YOUR_GOOGLE_MAPS_API_KEY";
 			www = new WWW(url);
 			yield return www;
