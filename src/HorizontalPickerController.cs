@@ -121,7 +121,8 @@ namespace PRIVIVEX
 					// with the last at 800 gives normalized x 0.25.
 					float cellUiLength = Mathf.Abs(cells[index].UiPosition);
 					float contentUiLength = Mathf.Abs(cells[cells.Count - 1].UiPosition);
-					float ratioAlong = cellUiLength / contentUiLength;
+					// A single cell (a last cell at 0) stays at the start.
+					float ratioAlong = contentUiLength == 0 ? 0 : cellUiLength / contentUiLength;
 					
 
 					// Stopping inertia first keeps leftover velocity from carrying the view off

@@ -194,7 +194,8 @@ namespace PRIVIVEX
 					// 0.25 and position 0.75.
 					float cellUiLength = Mathf.Abs(cellPositions[index]);
 					float contentUiLength = Mathf.Abs(cellPositions[cellPositions.Length - 1]);
-					float ratioAlong = cellUiLength / contentUiLength;
+					// A single row (a last row at 0) stays at the top.
+					float ratioAlong = contentUiLength == 0 ? 0 : cellUiLength / contentUiLength;
 					
 
 					scrollRect.StopMovement();

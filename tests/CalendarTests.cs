@@ -236,6 +236,9 @@ namespace Tests
 			Assert.Equal(12, regular.Count);
 			Assert.Equal(Month.Nisan, regular[6].month);
 			Assert.Equal(new DateTime(2025, 3, 30), regular[6].dt);
+			var fromNisan = DateUtils.GetJewishDateInfoListForYear(Month.Nisan, 5785);
+			Assert.Equal((Month.Tishre, 5786), (fromNisan[6].month, fromNisan[6].year));
+			Assert.Equal(new DateTime(2025, 9, 23), fromNisan[6].dt);
 		}
 
 		[Fact]
@@ -277,6 +280,11 @@ namespace Tests
 				for (int i = 1; i < slices.Count; i++) Assert.True(slices[i - 1].dt < slices[i].dt, date + ": " + slices[i - 1].info.zmanType + " after " + slices[i].info.zmanType);
 				Assert.Equal(date.DayOfWeek == DayOfWeek.Saturday, slices.Any(s => s.info.zmanType == DayView.ZmanType.MOTZEI_SHABBAT));
 			}
+
+			Settings.Location.SetGeo(new GeoSerialized { latitude = 78.2, longitude = 15.6, elevation = 10, tzId = "Arctic/Longyearbyen" });
+			tool.changeMissionAndDate(MISSION.DAY, new DateTime(2025, 6, 24));
+			Assert.EndsWith("June 24</size></color>", TextOf("GregorianDay2"));
+			Assert.Equal("moon_28", SpriteOf("Moon").name);
 		}
 	}
 }

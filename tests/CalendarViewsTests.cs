@@ -59,6 +59,10 @@ namespace Tests
 			Assert.Equal("chag_icon_PURIM", Square(tool, new DateTime(2024, 3, 24)).targetSquare.chagOverlay.sprite.name);
 			Assert.Equal("chag_icon_TAANIS_ESTHER", Square(tool, new DateTime(2024, 3, 21)).targetSquare.chagOverlay.sprite.name);
 			Assert.Equal(tool.dateMedia.adarAlef.header, Grid(tool).monthInfos.First(m => m.month == Month.Adar1).label.img.sprite);
+
+			var elul = PRIVIVEX.Utils.DateUtils.GetJewishDateInfoListForYear(Month.Tishre, 5785).Last();
+			Grid(tool).SetData(new[] { elul }, false);
+			Assert.Equal(new DateTime(2025, 9, 22), Grid(tool).rows.SelectMany(r => r.days).Last(d => !d.isBlank).dt);
 		}
 
 		[Fact]
@@ -171,6 +175,13 @@ namespace Tests
 			Assert.Equal(RenderMode.ScreenSpaceCamera, tool.UICanvas.renderMode);
 			Assert.Same(tool.UICanvasCamera, tool.UICanvas.worldCamera);
 			Assert.True(tool.menuOverlay.visibility);
+
+			Do("click GregorianButton");
+			Run(2.1f);
+			tool.changeMissionAndDate(MISSION.MONTH, new DateTime(2025, 5, 1));
+			Run(2.1f);
+			Assert.True(Active("TopNav"));
+			Assert.Equal(RenderMode.ScreenSpaceCamera, tool.UICanvas.renderMode);
 		}
 
 		[Fact]

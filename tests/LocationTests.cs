@@ -152,6 +152,9 @@ namespace Tests
 			Assert.True(tz.IsDaylightSavingTime(after));
 			Assert.Equal(3 * 3600000, tz.GetOffset(new DateTimeOffset(after).ToUnixTimeMilliseconds()));
 			Assert.False(new JiTimeZone("Nowhere/Atlantis").validZone);
+			var summer = new DateTime(2024, 12, 15, 12, 0, 0, DateTimeKind.Utc);
+			Assert.True(new JiTimeZone("Australia/Sydney").IsDaylightSavingTime(summer));
+			Assert.False(new JiTimeZone("Asia/Tokyo").IsDaylightSavingTime(summer));
 		}
 	}
 }

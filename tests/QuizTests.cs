@@ -238,6 +238,13 @@ namespace Tests
 				Assert.Equal(right, phase.checkAnswer(ref result));
 				Assert.Same(match, result);
 			}
+
+			Do("click QuizButton");
+			Do("click AskButton");
+			c.quizUI.assignPhase(phase);
+			phase.answer = 9;
+			c.quizUI.ChangeState("checking");
+			Assert.Equal("quiz_wrong", Saying(c));
 		}
 
 		[Fact]

@@ -22,6 +22,21 @@ namespace Tests
 		}
 
 		[Fact]
+		public void TextIsReplacedByItsLinesReversedTheLastOneToo()
+		{
+			EngineHost.Reset();
+			EngineHost.RegisterScene("EMPTY", () => { });
+			EngineHost.LoadNow("EMPTY");
+			var text = new GameObject("Text").AddComponent<UnityEngine.UI.Text>();
+			text.text = "abc defgh ij";
+			var reverse = text.gameObject.AddComponent<MultilineTextReverse>();
+			reverse.myText = text;
+			reverse.numberOfAlphabetsInSingleLine = 5;
+			EngineHost.Frame();
+			Assert.Equal(" hgfed cba\n ji", text.text);
+		}
+
+		[Fact]
 		public void DoublesRoundTripThroughPlayerPrefs()
 		{
 			Settings.SetDouble("d", 0.1);

@@ -583,7 +583,7 @@ namespace PRIVIVEX.Runner
 
 		/// <summary>
 		/// Collects pieces whose z is more than threshhold ahead of the kid and sorts them nearest
-		/// first by z. Objects without a BasePiece add null entries.
+		/// first by z. Objects without a BasePiece are left out.
 		/// </summary>
 		public List<BasePiece> GetPiecesInFrontOfKid(MultiWeightedObjectPool[] multiPools, float threshhold) {
 			List<BasePiece> basePieces = new List<BasePiece>();
@@ -591,7 +591,7 @@ namespace PRIVIVEX.Runner
 				List<GameObject>[] objs = multiPool.GetListObjectsInUse();
 				foreach (List<GameObject> objList in objs) {
 					foreach (GameObject go in objList) {
-						if (go.transform.position.z > character.spaceKid.transform.position.z + threshhold) {
+						if (go.transform.position.z > character.spaceKid.transform.position.z + threshhold && go.GetComponent<BasePiece>() != null) {
 							basePieces.Add(go.GetComponent<BasePiece>());
 						}
 					}

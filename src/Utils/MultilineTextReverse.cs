@@ -16,16 +16,18 @@ public class MultilineTextReverse : MonoBehaviour {
   private string individualLine = string.Empty;
 	void Start () {
     List<string> alphabets = myText.text.Split(' ').ToList();
+    // The reversed lines replace the original text.
+    myText.text = string.Empty;
     foreach(string alphabet in alphabets) {
         // The check runs before a word is added, so a line can exceed the limit by one word.
         if(individualLine.Length >= numberOfAlphabetsInSingleLine) {
-            // New lines are appended to the existing text, and the last partial line is never
-            // written.
             myText.text += HebrewUtils.ReverseString(individualLine) + "\n";
             individualLine= string.Empty;
         }
         individualLine += alphabet + " ";
     }
+    // The last, partial line is written too.
+    myText.text += HebrewUtils.ReverseString(individualLine);
 	}
 }
 }

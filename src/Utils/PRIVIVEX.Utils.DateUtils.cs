@@ -251,10 +251,13 @@ namespace PRIVIVEX.Utils
 
 
             // The Jewish year number changes at Tishrei, so the year and its last Adar are
-            // recomputed there. The Count check stops a list that starts at Tishrei from leaving
-            // currentYear.
+            // recomputed there, and Tishrei itself is taken from the new year. The Count check
+            // stops a list that starts at Tishrei from leaving currentYear.
             if (info.month == JewishCalendar.JewishMonth.Tishre && result.Count > 0) {
               endMonth = jCal.IsLeapYear (++currentYear) ? JewishCalendar.JewishMonth.Adar2 : JewishCalendar.JewishMonth.Adar1;
+              info.year = currentYear;
+              info.daysInMonth = jCal.GetJewishDaysInMonth (info.year, info.month);
+              info.dt = jCal.GetJewishDateTime (info.year, info.month, 1);
             }
 
             result.Add (info);

@@ -28,7 +28,7 @@ namespace PRIVIVEX.SimTool.Simulation {
 			targetLatitude = (float)(targetLatitude * System.Math.PI / 180.0);
 			targetLongitude = (float)(targetLongitude * System.Math.PI / 180.0);
 
-			targetLatitude = (float)(targetLatitude - (System.Math.PI / 2.0));
+			targetLatitude = (float)((System.Math.PI / 2.0) - targetLatitude);
 			
 			//calc the cartesian coords
 			float x = radius * Mathf.Sin(targetLatitude) * Mathf.Cos(targetLongitude);

@@ -63,8 +63,9 @@ public class JiTimeZone : ITimeZone, ICloneable {
 
     var intervals = this.zone.GetZoneIntervals(start, end);
     foreach(var i in intervals) {
-      // Only intervals whose local end falls in the same calendar year are checked.
-      if(i.IsoLocalEnd.Year != year) {
+      // Intervals that end in this calendar year or later, or never end, are checked, so one
+      // that runs on into the next year (a southern summer) still counts.
+      if(i.HasEnd && i.IsoLocalEnd.Year < year) {
                 continue;
             }
       if(i.Contains(instant)) {

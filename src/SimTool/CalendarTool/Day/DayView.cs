@@ -406,7 +406,8 @@ namespace PRIVIVEX.SimTool.CalendarTool.Day
 				   "<color=" + whiteImportantFormat + "><size=" + sizeFormat + ">" + date.ToString("MMMM d") + "</size></color>";
 
 			gregorianDay1Rect.anchoredPosition = new Vector2(gregorianDay1Rect.anchoredPosition.x, sliceHolder.anchoredPosition.y);
-			// Assumes a CHATZOT_LAILA slice exists; if none was produced, sliceChatzot stays null.
+			// Where no CHATZOT_LAILA slice was produced (no sunset or sunrise), sliceChatzot stays
+			// null and the labels keep their sizes.
 			ZmanSlice sliceChatzot = null;
 			foreach (ZmanSlice zman in zmanSlices){
 				if(zman.info.zmanType == ZmanType.CHATZOT_LAILA){
@@ -414,6 +415,8 @@ namespace PRIVIVEX.SimTool.CalendarTool.Day
 					break;
 				}
 			}
+			if (sliceChatzot == null)
+				return;
 			Debug.Log(sliceChatzot.rectTransform.anchoredPosition.y);
 			// anchoredPosition.y is negative because slices stack downward, hence Abs; adding half
 			// the height puts the split at the slice center.

@@ -44,6 +44,10 @@ namespace PRIVIVEX.SimTool.CalendarTool.Month
 		{
 			dt = _dt;
 			Redraw();
+			// An open overlay is closed through the setter, so the cameras, canvas, top nav and
+			// menu come back too.
+			if ( _use3DCanvasCam )
+				use3DCanvasCam = false;
 			overlay.SetActive( false );
 			monthPicker.overlay = false;
 		}

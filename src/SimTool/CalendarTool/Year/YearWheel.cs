@@ -55,7 +55,8 @@ namespace PRIVIVEX.SimTool.CalendarTool.Year {
 					// angle.
 					rotationAngle = _angle - baseAngle;
 
-					if (mightBeTap && Mathf.Abs(startTouchAngle - _angle) > 0.5f) {
+					// DeltaAngle keeps a jitter across 0 degrees small (359.9 to 0.1 is 0.2).
+					if (mightBeTap && Mathf.Abs(Mathf.DeltaAngle(startTouchAngle, _angle)) > 0.5f) {
 						mightBeTap = false;
 					}
 				}

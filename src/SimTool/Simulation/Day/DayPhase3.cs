@@ -33,7 +33,8 @@ namespace PRIVIVEX.SimTool.Simulation.Day
             phaseSettings = _phaseSettings;
             daySimulation = _daySimulation;
 
-            daySimulation.simulationsController.dayAxis.enabled = true;
+            // The axis is disabled so the learner cannot turn the Earth while the intro spin runs.
+            daySimulation.simulationsController.dayAxis.enabled = false;
             daySimulation.simulationsController.IsraelFlag.SetActive(true);
             // Drops listeners left by the previous phase so its callbacks cannot fire during this
             // one.
@@ -82,7 +83,7 @@ namespace PRIVIVEX.SimTool.Simulation.Day
                 // threshold check applies again.
                 if (currentAudioIndex != lastAudioIndex)
                 {
-                    lastAudioIndex = -1;
+                    lastAudioIndex = currentAudioIndex;
                     playedAudioForThreshhold = false;
                 }
 

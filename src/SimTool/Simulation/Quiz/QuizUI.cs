@@ -239,7 +239,9 @@ namespace PRIVIVEX.SimTool.Simulation.Quiz {
 							);
 
 
-							simulationsController.CharacterTalk(new AudioClip[] { GetSoundEffect(isCorrect), correctAnswer.feedback }, false);
+							// An answer in no configured range has no feedback clip; only the sound
+							// effect plays.
+							simulationsController.CharacterTalk(new AudioClip[] { GetSoundEffect(isCorrect), correctAnswer != null ? correctAnswer.feedback : null }, false);
 
 							if (isCorrect) {
                                 starsList[phase.currentIndex].current = false;

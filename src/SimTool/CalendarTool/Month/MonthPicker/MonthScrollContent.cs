@@ -199,12 +199,13 @@ namespace PRIVIVEX.SimTool.CalendarTool.Month.MonthPicker {
 
                     // After the last day of the range, rows of blanks pad the final month until it
                     // reaches maxRowsPerMonth, so the last snap has as much room as any month.
-                    // maxRowsPerMonth at this point covers only the earlier months.
+                    // maxRowsPerMonth at this point covers only the earlier months; an open row is
+                    // always closed, even when the final month needs no padding.
                     if (currentRow.days.Count != 0 && k == daysInThisMonth - 1 && j == monthsList.Length - 1) {
                         // This is the last day of the year - add any extra rows
 
 
-                        for (int i = rows.Count - monthInfo.rowStart; i < maxRowsPerMonth; i++) {
+                        for (int i = rows.Count - monthInfo.rowStart; i < maxRowsPerMonth || currentRow.days.Count != 0; i++) {
                             for (int l = currentRow.days.Count; l < 7; l++) {
                                 daySqInfo = new DaySquareInfo();
                                 daySqInfo.isBlank = true;
