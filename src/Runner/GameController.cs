@@ -591,8 +591,9 @@ namespace PRIVIVEX.Runner
 				List<GameObject>[] objs = multiPool.GetListObjectsInUse();
 				foreach (List<GameObject> objList in objs) {
 					foreach (GameObject go in objList) {
-						if (go.transform.position.z > character.spaceKid.transform.position.z + threshhold && go.GetComponent<BasePiece>() != null) {
-							basePieces.Add(go.GetComponent<BasePiece>());
+						BasePiece piece = go.GetComponent<BasePiece>();
+						if (go.transform.position.z > character.spaceKid.transform.position.z + threshhold && piece != null) {
+							basePieces.Add(piece);
 						}
 					}
 				}
