@@ -36,12 +36,12 @@ namespace PRIVIVEX
 		/// Starts at the same value as RUNNER_LIVES_STARTING_AMOUNT, so it is valid before
 		/// SetRunnerDefaults is first called.
 		/// </summary>
-		public static int runnerLives = 3;//using an initialized int to get a little more control over management of this varriable, prefer asking unity to run init code for this.
+		public static int runnerLives = RUNNER_LIVES_STARTING_AMOUNT;//using an initialized int to get a little more control over management of this varriable, prefer asking unity to run init code for this.
 		//slightly less solid than JWT, but we need to keep track of time for our runner game. Launch the scene that doesn't give it's data to the UI, so the end gameover scene can look at this value for the time.
 		public static float runnerStartTime;
 		private const float RUNNER_START_TIME = 0.0f;
 		private const float RUNNER_OBSTACLE_STARTING_DISTANCE = -1;
-		public static float runnerObstacleDistance = -1;
+		public static float runnerObstacleDistance = RUNNER_OBSTACLE_STARTING_DISTANCE;
 		/// <summary>
 		/// Powerups that are enabled through gameplay. This is a temporary collection that resets every game, not to be confused with the totalPowerups
 		/// </summary>
