@@ -53,7 +53,7 @@ namespace PRIVIVEX {
       }
 
       /*****************
- 	    * POWERUPS 
+ 	    * API AND POWERUPS 
  	    *****************
  	    */
       public static PRIVIVEX.Settings_Helper.Api Api {
