@@ -98,8 +98,7 @@ namespace PRIVIVEX.Home.Location
 				case "AUTO_CACHE_START":
 					Show(SHOWMODE.AUTO_CACHE_START);
 					break;
-				case "AUTO_CACHE"+
-					"_SUCCESS":
+				case "AUTO_CACHE_SUCCESS":
 					Show(SHOWMODE.AUTO_CACHE_SUCCESS);
 					break;
 				case "AUTO_CACHE_FAIL":
