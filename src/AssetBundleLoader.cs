@@ -105,7 +105,7 @@ namespace PRIVIVEX
 				{
 					if (OnTotalProgress != null)
 					{
-						float x = (float)i / (float)assetsLoadRequest.allAssets.Length;
+						float x = (float)i / assetsLoadRequest.allAssets.Length;
 						OnTotalProgress.Invoke(34 + (x * 66));
 					}
 					_objects.Add(assetsLoadRequest.allAssets[i]);

@@ -25,11 +25,8 @@ namespace PRIVIVEX
 			}
 
 			public void StopAll(){
-				Context context;
 				for(int i = 0; i < contexts.Count; i++){
-					context = contexts[i];
-
-					context.dispose();
+					contexts[i].dispose();
 				}
 				contexts.Clear();
 			}

@@ -136,9 +136,6 @@ namespace PRIVIVEX
 							break;
 						}
 
-						string text = labels[i];
-
-						
 						GameObject newObject = objectPool.GetObject(false);
 						CellView cell = newObject.GetComponent<CellView>();
 						cell.index = i;

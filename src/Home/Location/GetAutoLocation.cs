@@ -173,7 +173,6 @@ namespace PRIVIVEX.Home.Location
 				else {
 					var N = JSONNode.Parse(www.text);
 					var obj = N.AsObject;
-					string ip = obj["ip"];
 					string loc = obj["loc"];
 					// "loc" arrives as "lat,lon", e.g. "12.5,-45.25". Invariant culture keeps the
 					// point as the decimal separator in any locale.
