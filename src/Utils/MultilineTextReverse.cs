@@ -15,16 +15,16 @@ public class MultilineTextReverse : MonoBehaviour {
   public int numberOfAlphabetsInSingleLine= 20;
   private string individualLine = string.Empty;
 	void Start () {
-    List<string> alphabets = myText.text.Split(' ').ToList();
+    List<string> words = myText.text.Split(' ').ToList();
     // The reversed lines replace the original text.
     myText.text = string.Empty;
-    foreach(string alphabet in alphabets) {
+    foreach(string word in words) {
         // The check runs before a word is added, so a line can exceed the limit by one word.
         if(individualLine.Length >= numberOfAlphabetsInSingleLine) {
             myText.text += HebrewUtils.ReverseString(individualLine) + "\n";
             individualLine= string.Empty;
         }
-        individualLine += alphabet + " ";
+        individualLine += word + " ";
     }
     // The last, partial line is written too.
     myText.text += HebrewUtils.ReverseString(individualLine);

@@ -11,7 +11,7 @@ namespace PRIVIVEX.Utils
         // Maps each member name to its value. Cast<int> needs an int-based enum, or it throws
         // InvalidCastException.
         var keyToItem = Enum.GetValues(typeof(K)).Cast<int>()
-          .ToDictionary(interval => Enum.GetName(typeof(K), interval));
+          .ToDictionary(value => Enum.GetName(typeof(K), value));
 
         return keyToItem;
       }

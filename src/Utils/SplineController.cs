@@ -69,13 +69,13 @@ public class SplineController : MonoBehaviour {
       }
       Vector3 last = Vector3.zero;
       bool first = true;
-      foreach(Vector3 pinPoints in splinePoints) {
+      foreach(Vector3 point in splinePoints) {
         if(first) {
           first = false;
         } else {
-          Gizmos.DrawLine(last, pinPoints);
+          Gizmos.DrawLine(last, point);
         }
-        last = pinPoints;
+        last = point;
       }
     }
   }

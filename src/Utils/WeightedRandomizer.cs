@@ -25,15 +25,15 @@ public class WeightedRandomizer<T> {
     }
 
     public T TakeOne() {
-        var sortedddd = Sort(_weights);
+        var sortedWeights = Sort(_weights);
         int totalWeight = 0;
         foreach(var kpa in _weights) {
           totalWeight += kpa.Value;
         }
         // Next(0, total) returns 0..total-1. A total of 0 gives 0, so the last sorted key is used.
         var rand = WeightedRandomizer<T>._random.Next(0, totalWeight);
-        T ret = sortedddd[sortedddd.Count-1].Key;
-        foreach(KeyValuePair<T, int> kpa in sortedddd) {
+        T ret = sortedWeights[sortedWeights.Count-1].Key;
+        foreach(KeyValuePair<T, int> kpa in sortedWeights) {
             // Example: weights 1, 3 and total 4; rand 0 picks the first key, rand 1-3 pick the
             // second.
             if(rand < kpa.Value) {
