@@ -10,9 +10,7 @@ namespace PRIVIVEX.Utils
         public static Dictionary<T, U> CreateDict<T, U>()
         {
             // Returns a new empty dictionary on every call.
-            Dictionary<T, U> dict = new Dictionary<T, U>();
-
-            return dict;
+            return new Dictionary<T, U>();
         }
     }
 }

@@ -10,10 +10,8 @@ namespace PRIVIVEX.Utils
       {
         // Maps each member name to its value. Cast<int> needs an int-based enum, or it throws
         // InvalidCastException.
-        var keyToItem = Enum.GetValues(typeof(K)).Cast<int>()
+        return Enum.GetValues(typeof(K)).Cast<int>()
           .ToDictionary(value => Enum.GetName(typeof(K), value));
-
-        return keyToItem;
       }
 
         public static Dictionary<K,bool> ToBoolDictionary<K>(bool flag)

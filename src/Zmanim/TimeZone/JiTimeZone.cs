@@ -37,9 +37,7 @@ public class JiTimeZone : ITimeZone, ICloneable {
 		var dtos = (System.DateTimeOffset)dateTime;
 		Instant instant = Instant.FromDateTimeOffset(dtos);
 		// Milliseconds is the whole offset in milliseconds. Example: +02:00 gives 7200000.
-		int milliseconds = this.zone.GetUtcOffset(instant).Milliseconds;
-
-		return milliseconds;
+		return this.zone.GetUtcOffset(instant).Milliseconds;
 	}
 	public bool IsDaylightSavingTime(DateTime dateTime) {
 
