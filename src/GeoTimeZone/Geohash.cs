@@ -76,7 +76,7 @@ namespace GeoTimeZone
                 isEven = !isEven;
                 // Five bits make one Base32 character, taken most significant bit first. For (0,
                 // 0) the first bits are 0, 0, 1, 1, 1, so the hash starts with '7'.
-                if (bitCount < (4))
+                if (bitCount < 4)
                 {
                     bitCount++;
                 }
