@@ -440,7 +440,7 @@ namespace PRIVIVEX.SimTool.CalendarTool.Month.MonthPicker {
                     }
 
 
-                    var weatherChag = calendarTool.dateMedia.GetChagInfo(targetSquare.dt, calendarTool.topNav.inIsraelToggle.selected);
+                    var chag = calendarTool.dateMedia.GetChagInfo(targetSquare.dt, calendarTool.topNav.inIsraelToggle.selected);
 
                     
                    
@@ -454,25 +454,25 @@ namespace PRIVIVEX.SimTool.CalendarTool.Month.MonthPicker {
                                 chagInfo = calendarTool.dateMedia.GetChagInfoDirect(JewishCalendar.JewishHoliday.ROSH_CHODESH);
                             }
 
-                            if (weatherChag == null || weatherChag.holiday == JewishCalendar.JewishHoliday.ROSH_CHODESH) {
-                                weatherChag = chagInfo;
+                            if (chag == null || chag.holiday == JewishCalendar.JewishHoliday.ROSH_CHODESH) {
+                                chag = chagInfo;
                             }
 
-                            if (weatherChag != null && weatherChag.holiday != JewishCalendar.JewishHoliday.ROSH_CHODESH) {
+                            if (chag != null && chag.holiday != JewishCalendar.JewishHoliday.ROSH_CHODESH) {
                                 targetSquare.roshChodeshOverlay.gameObject.SetActive(true);
                                 targetSquare.roshChodeshOverlay.sprite = chagInfo.icon;
                             }
                         }
                     
 
-                    if (weatherChag != null) {
+                    if (chag != null) {
 
                         // In Israel Shmini Atzeret takes the combined entry.
-                        if (weatherChag.holiday == JewishCalendar.JewishHoliday.SHMINI_ATZERES && calendarTool.topNav.inIsraelToggle.selected) {
-                            weatherChag = calendarTool.dateMedia.shminiAtzeretSimchatTorahIsrael;
+                        if (chag.holiday == JewishCalendar.JewishHoliday.SHMINI_ATZERES && calendarTool.topNav.inIsraelToggle.selected) {
+                            chag = calendarTool.dateMedia.shminiAtzeretSimchatTorahIsrael;
                         }
 
-                        targetSquare.chagOverlay.sprite = weatherChag.icon;
+                        targetSquare.chagOverlay.sprite = chag.icon;
                     } else {
                         targetSquare.chagOverlay.sprite = null;
                     }
