@@ -113,8 +113,8 @@ namespace PRIVIVEX.SimTool.CalendarTool.Day
 			dayOfWeek.sprite = calendarTool.dateMedia.dayOfWeekYomSprites[(int)jCal.GetDayOfWeek(dt)];
 			monthHeaderTextImage.sprite = calendarTool.dateMedia.GetMonthForYear(jCal.GetJewishMonth(dt), jCal.IsLeapYearFromDateTime(dt)).header;
 			var dayOfMonth = jCal.GetDayOfMonth(dt);
-			var day = new Zmanim.JewishCalendar.HebrewDateFormatter();
-			monthHeaderDayText.text = HebrewUtils.ReverseString(day.formatHebrewNumber(dayOfMonth));
+			var hebrewDateFormatter = new Zmanim.JewishCalendar.HebrewDateFormatter();
+			monthHeaderDayText.text = HebrewUtils.ReverseString(hebrewDateFormatter.formatHebrewNumber(dayOfMonth));
 			ResetChag();
 		}
 		public void ResetChag()
@@ -185,11 +185,10 @@ namespace PRIVIVEX.SimTool.CalendarTool.Day
 			// Pooled slices from the previous date are returned before new ones are taken.
 			objectPool.ReturnAll();
 
-			// cal2 is yesterday, cal1 today, cal0 tomorrow; night midpoints need the following
-			// day's sunrise.
-			var cal2 = new ComplexZmanimCalendar(todayDt.AddDays(-1), geoLocation);
-			var cal1 = new ComplexZmanimCalendar(todayDt, geoLocation);
-			var cal0 = new ComplexZmanimCalendar(todayDt.AddDays(1), geoLocation);
+			// Night midpoints need the following day's sunrise.
+			var yesterdayCal = new ComplexZmanimCalendar(todayDt.AddDays(-1), geoLocation);
+			var todayCal = new ComplexZmanimCalendar(todayDt, geoLocation);
+			var tomorrowCal = new ComplexZmanimCalendar(todayDt.AddDays(1), geoLocation);
 
 			totalTime = 0;
 			zmanSlices = new List<ZmanSlice>();
@@ -200,7 +199,7 @@ namespace PRIVIVEX.SimTool.CalendarTool.Day
 			for (i = 0; i < zmanSliceInfos.Length; i++) {
 				var zsi = zmanSliceInfos[i];
                 
-				ComplexZmanimCalendar cal = cal1;
+				ComplexZmanimCalendar cal = todayCal;
 				DateTime? dt = null;
 				// Shabbat-only entries appear only when the shown date is Saturday (day 7 with
 				// Sunday as 1).
@@ -209,10 +208,10 @@ namespace PRIVIVEX.SimTool.CalendarTool.Day
 				}
 				
 				if (zsi.dayType == DayType.TODAY) {
-					cal = cal1;
+					cal = todayCal;
 				}
 				else if (zsi.dayType == DayType.YESTERDAY) {
-					cal = cal2;
+					cal = yesterdayCal;
 				}
 				
 				switch (zsi.zmanType) {				
@@ -239,12 +238,12 @@ namespace PRIVIVEX.SimTool.CalendarTool.Day
 						// Example: sunset 19:00, sunrise 07:00 gives a 12-hour span and midnight
 						// at 01:00. If either time is missing, no slice is made.
 						if (zsi.dayType == DayType.YESTERDAY) {
-							sunset = cal2.GetSunset();
-							sunrise = cal1.GetSunrise();
+							sunset = yesterdayCal.GetSunset();
+							sunrise = todayCal.GetSunrise();
 						}
 						else if (zsi.dayType == DayType.TODAY) {
-							sunset = cal1.GetSunset();
-							sunrise = cal0.GetSunrise();
+							sunset = todayCal.GetSunset();
+							sunrise = tomorrowCal.GetSunrise();
 						}
 						
 						if (sunset.HasValue && sunrise.HasValue) {
