@@ -251,9 +251,9 @@ namespace PRIVIVEX.SimTool.MenuOverlay {
 				toolText.text = toolStringCalendar;
 			}
 			// Exactly one mission toggle is selected; with any other mission none are.
-			dayToggle.selected = (Globals.currentMission == MISSION.DAY) ? true : false;
-			monthToggle.selected = (Globals.currentMission == MISSION.MONTH) ? true : false;
-			yearToggle.selected = (Globals.currentMission == MISSION.YEAR) ? true : false;
+			dayToggle.selected = (Globals.currentMission == MISSION.DAY);
+			monthToggle.selected = (Globals.currentMission == MISSION.MONTH);
+			yearToggle.selected = (Globals.currentMission == MISSION.YEAR);
 		}
 	}
 

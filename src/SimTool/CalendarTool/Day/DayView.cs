@@ -193,7 +193,7 @@ namespace PRIVIVEX.SimTool.CalendarTool.Day
 			totalTime = 0;
 			zmanSlices = new List<ZmanSlice>();
 
-			bool isDayShabbat = (jCal.GetJewishDayOfWeekSundayIsOne(todayDt) == 7) ? true : false;
+			bool isDayShabbat = (jCal.GetJewishDayOfWeekSundayIsOne(todayDt) == 7);
 			
 			int i = 0;
 			for (i = 0; i < zmanSliceInfos.Length; i++) {

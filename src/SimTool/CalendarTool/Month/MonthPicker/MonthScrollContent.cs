@@ -155,7 +155,7 @@ namespace PRIVIVEX.SimTool.CalendarTool.Month.MonthPicker {
 
                     daySqInfo.isBlank = false;
                     daySqInfo.hasCandles = false;
-                    daySqInfo.isShabbos = (daysIntoShabbat % 7) == 6 ? true : false;
+                    daySqInfo.isShabbos = (daysIntoShabbat % 7) == 6;
                     daySqInfo.position = pos;
 
                     if (daySqInfo.isShabbos) {
@@ -310,7 +310,7 @@ namespace PRIVIVEX.SimTool.CalendarTool.Month.MonthPicker {
 
             int squareCount = 0;
 
-            bool scrolling = monthInfo == null ? true : false;
+            bool scrolling = monthInfo == null;
 
             if (monthInfo == null) {
                 labelsContainer.gameObject.SetActive(true);
