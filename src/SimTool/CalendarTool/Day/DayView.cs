@@ -305,8 +305,7 @@ namespace PRIVIVEX.SimTool.CalendarTool.Day
 					// Advanced-only entries keep their colored slice but show no text unless the
 					// advanced toggle is on.
 					if (isAdvancedButton.selected && zsi.isAdvancedOnly || zsi.isAdvancedOnly == false) {
-						var time = string.Empty;
-						time = dt.Value.ToString("h:mm tt", CultureInfo.InvariantCulture);
+						var time = dt.Value.ToString("h:mm tt", CultureInfo.InvariantCulture);
 						slice.hebrewImageRectTransform.anchoredPosition = new Vector2(hebrewImagePositionUS, slice.hebrewImageRectTransform.anchoredPosition.y);
 						slice.timeText.text = time;
 						slice.hebrewImage.sprite = zsi.hebrewSprite;

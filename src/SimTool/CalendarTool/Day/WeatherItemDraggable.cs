@@ -32,8 +32,7 @@ namespace PRIVIVEX.SimTool.CalendarTool.Day
 					// z is taken from the offset, which holds the item's screen depth for
 					// ScreenToWorldPoint.
 					var newPos = new Vector3(Input.mousePosition.x+startDragOffset.x, Input.mousePosition.y+startDragOffset.y, startDragOffset.z);
-					var screenPos = targetCamera.ScreenToWorldPoint(newPos);
-					transform.position = screenPos;
+					transform.position = targetCamera.ScreenToWorldPoint(newPos);
 				}
 				else if (Input.GetMouseButtonUp(0)){
 					if(OnMoveComplete != null){

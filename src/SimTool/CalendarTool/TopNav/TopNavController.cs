@@ -202,12 +202,10 @@ namespace PRIVIVEX.SimTool.CalendarTool.TopNav
             int daysInMonth;
             int yearStart;
             int yearEnd;
-            int yearCurrent;
 			
 
             yearEnd = jCal.GetYear(DateTime.Now.AddYears(futureYears));
 			yearStart = jCal.GetYear(DateTime.Now.AddYears(-pastYears));
-			yearCurrent = jCal.GetYear(DateTime.Now);
 
 			// The range excludes the start year: with pastYears 2 and futureYears 3 it holds 5
 			// years, listed newest first from yearEnd.
@@ -283,7 +281,6 @@ namespace PRIVIVEX.SimTool.CalendarTool.TopNav
 
 			yearEnd = gCal.GetYear(DateTime.Now.AddYears(futureYears));
 			yearStart = gCal.GetYear(DateTime.Now.AddYears(-pastYears));
-			yearCurrent = gCal.GetYear(DateTime.Now);
 			data = new string[yearEnd - yearStart];
 			if (data.Length != gYearPicker.Length)
 			{

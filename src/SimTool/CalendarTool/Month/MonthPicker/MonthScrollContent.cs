@@ -306,8 +306,6 @@ namespace PRIVIVEX.SimTool.CalendarTool.Month.MonthPicker {
         /// with only that month bright and labels hidden.
         /// </summary>
         public void UpdateVisibleRows(MonthInfo monthInfo) {
-            var container = this;
-
             int squareCount = 0;
 
             bool scrolling = monthInfo == null;
@@ -324,7 +322,7 @@ namespace PRIVIVEX.SimTool.CalendarTool.Month.MonthPicker {
                 DaySquareInfo firstDaySquare = rowOfDays.days[0];
 
                 var top = firstDaySquare.position.y * -1;
-                var scrollTop = container.rectTransform.anchoredPosition.y;
+                var scrollTop = rectTransform.anchoredPosition.y;
 
                 // Rows fully above the scroll offset give their squares back to the pools.
                 if (top + daySquareSizeRegular.y < scrollTop) {
