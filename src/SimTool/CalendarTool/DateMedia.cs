@@ -103,7 +103,7 @@ namespace PRIVIVEX.SimTool.CalendarTool {
 		}
 
 		public ChagInfo GetChagInfoDirect(JewishCalendar.JewishHoliday holiday) {
-			return chagim[holiday] != null ? chagim[holiday] : chagim[holiday];
+			return chagim[holiday];
 		}
 	}
 }
