@@ -12,7 +12,7 @@ namespace PRIVIVEX.SimTool.CalendarTool.Year
 		/// <summary>
 		/// -1 is not a real month; the getter returns it when the pointer is over no slice.
 		/// </summary>
-		private const JewishCalendar.JewishMonth NO_MONTH = (JewishCalendar.JewishMonth)(-1);
+		public const JewishCalendar.JewishMonth NO_MONTH = (JewishCalendar.JewishMonth)(-1);
 
 		#region Public  Methods
 		public JewishCalendar.JewishMonth selectedMonth

@@ -88,9 +88,9 @@ namespace PRIVIVEX.SimTool.CalendarTool.Year {
 				chagimWheelLeap.gameObject.SetActive(chagimToggle.selected);
 				monthsWheelRegular.gameObject.SetActive(false);
 				chagimWheelRegular.gameObject.SetActive(false);
-				// -1 marks "no selection" on the hidden wheel. monthWheelTapped treats it as
+				// NO_MONTH marks "no selection" on the hidden wheel. monthWheelTapped treats it as
 				// nothing chosen.
-				monthsWheelRegular.selectedMonth = (JewishCalendar.JewishMonth)(-1);
+				monthsWheelRegular.selectedMonth = MonthWheel.NO_MONTH;
 				monthsWheelLeap.selectedMonth = calendarTool.topNav.selectedHebrewMonth;
 			}
 			else {
@@ -98,7 +98,7 @@ namespace PRIVIVEX.SimTool.CalendarTool.Year {
 				chagimWheelRegular.gameObject.SetActive(chagimToggle.selected);
 				monthsWheelLeap.gameObject.SetActive(false);
 				chagimWheelLeap.gameObject.SetActive(false);
-				monthsWheelLeap.selectedMonth = (JewishCalendar.JewishMonth)(-1);
+				monthsWheelLeap.selectedMonth = MonthWheel.NO_MONTH;
 				monthsWheelRegular.selectedMonth = calendarTool.topNav.selectedHebrewMonth;
 			}
 		}
@@ -120,7 +120,7 @@ namespace PRIVIVEX.SimTool.CalendarTool.Year {
 			JewishCalendar.JewishMonth selectedMonth = monthsWheel.selectedMonth;
 			Debug.LogFormat("Selected month: {0}", selectedMonth);
 			// A tap on the wheel that holds no selection changes nothing.
-			if (selectedMonth == (JewishCalendar.JewishMonth)(-1)) {
+			if (selectedMonth == MonthWheel.NO_MONTH) {
 				return;
 			}
 			calendarTool.topNav.selectedHebrewMonth = selectedMonth;
