@@ -155,7 +155,7 @@ namespace PRIVIVEX.SimTool.CalendarTool.Month.MonthPicker {
 
                     daySqInfo.isBlank = false;
                     daySqInfo.hasCandles = false;
-                    daySqInfo.isShabbos = (daysIntoShabbat % 7) == 6 ? true : false;
+                    daySqInfo.isShabbos = (daysIntoShabbat % 7) == 6;
                     daySqInfo.position = pos;
 
                     if (daySqInfo.isShabbos) {
@@ -306,11 +306,9 @@ namespace PRIVIVEX.SimTool.CalendarTool.Month.MonthPicker {
         /// with only that month bright and labels hidden.
         /// </summary>
         public void UpdateVisibleRows(MonthInfo monthInfo) {
-            var container = this;
-
             int squareCount = 0;
 
-            bool scrolling = monthInfo == null ? true : false;
+            bool scrolling = monthInfo == null;
 
             if (monthInfo == null) {
                 labelsContainer.gameObject.SetActive(true);
@@ -324,7 +322,7 @@ namespace PRIVIVEX.SimTool.CalendarTool.Month.MonthPicker {
                 DaySquareInfo firstDaySquare = rowOfDays.days[0];
 
                 var top = firstDaySquare.position.y * -1;
-                var scrollTop = container.rectTransform.anchoredPosition.y;
+                var scrollTop = rectTransform.anchoredPosition.y;
 
                 // Rows fully above the scroll offset give their squares back to the pools.
                 if (top + daySquareSizeRegular.y < scrollTop) {
@@ -440,7 +438,7 @@ namespace PRIVIVEX.SimTool.CalendarTool.Month.MonthPicker {
                     }
 
 
-                    var weatherChag = calendarTool.dateMedia.GetChagInfo(targetSquare.dt, calendarTool.topNav.inIsraelToggle.selected);
+                    var chag = calendarTool.dateMedia.GetChagInfo(targetSquare.dt, calendarTool.topNav.inIsraelToggle.selected);
 
                     
                    
@@ -454,25 +452,25 @@ namespace PRIVIVEX.SimTool.CalendarTool.Month.MonthPicker {
                                 chagInfo = calendarTool.dateMedia.GetChagInfoDirect(JewishCalendar.JewishHoliday.ROSH_CHODESH);
                             }
 
-                            if (weatherChag == null || weatherChag.holiday == JewishCalendar.JewishHoliday.ROSH_CHODESH) {
-                                weatherChag = chagInfo;
+                            if (chag == null || chag.holiday == JewishCalendar.JewishHoliday.ROSH_CHODESH) {
+                                chag = chagInfo;
                             }
 
-                            if (weatherChag != null && weatherChag.holiday != JewishCalendar.JewishHoliday.ROSH_CHODESH) {
+                            if (chag != null && chag.holiday != JewishCalendar.JewishHoliday.ROSH_CHODESH) {
                                 targetSquare.roshChodeshOverlay.gameObject.SetActive(true);
                                 targetSquare.roshChodeshOverlay.sprite = chagInfo.icon;
                             }
                         }
                     
 
-                    if (weatherChag != null) {
+                    if (chag != null) {
 
                         // In Israel Shmini Atzeret takes the combined entry.
-                        if (weatherChag.holiday == JewishCalendar.JewishHoliday.SHMINI_ATZERES && calendarTool.topNav.inIsraelToggle.selected) {
-                            weatherChag = calendarTool.dateMedia.shminiAtzeretSimchatTorahIsrael;
+                        if (chag.holiday == JewishCalendar.JewishHoliday.SHMINI_ATZERES && calendarTool.topNav.inIsraelToggle.selected) {
+                            chag = calendarTool.dateMedia.shminiAtzeretSimchatTorahIsrael;
                         }
 
-                        targetSquare.chagOverlay.sprite = weatherChag.icon;
+                        targetSquare.chagOverlay.sprite = chag.icon;
                     } else {
                         targetSquare.chagOverlay.sprite = null;
                     }
