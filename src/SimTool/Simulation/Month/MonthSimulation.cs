@@ -52,9 +52,9 @@ namespace PRIVIVEX.SimTool.Simulation.Month
                 daysInMonth = jCal.GetJewishDaysInMonth(jCal.GetYear(DateTime.Now),currentMonth);
 
                 int todayDayOfMonth = jCal.GetDayOfMonth(DateTime.Now);
-                float starteg = ((float)todayDayOfMonth/(float)daysInMonth)*360;
+                float startAngle = ((float)todayDayOfMonth/(float)daysInMonth)*360;
 
-                simulationsController.monthOrbit.RotateToAngle(starteg);
+                simulationsController.monthOrbit.RotateToAngle(startAngle);
             }
             switch (currentPhaseIndex)
             {

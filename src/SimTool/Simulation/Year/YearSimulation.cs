@@ -106,8 +106,8 @@ namespace PRIVIVEX.SimTool.Simulation.Year {
 				simulationsController.earthOrbitAnimator.Play("EarthPivotSunAnimation",-1,perc);
 			}
 
-			float raro = perc * (monthsInYear * 360);
-			simulationsController.monthOrbit.RotateToAngle(raro);
+			float moonAngle = perc * (monthsInYear * 360);
+			simulationsController.monthOrbit.RotateToAngle(moonAngle);
 
 			var f = simulationsController.dayAxis.transform.localEulerAngles;
 			f.z = perc * 131400;
