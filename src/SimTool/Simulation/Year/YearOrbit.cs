@@ -29,8 +29,8 @@ namespace PRIVIVEX.SimTool.Simulation.Year {
 		/// positive local x side map to 360 minus the unsigned angle.
 		/// </summary>
 		public float GetAngle(Vector3 targetPoint) {
-			var temp = targetPoint - orbitCollider.transform.position;
-			var angle = Vector3.Angle(temp, orbitCollider.transform.forward);
+			var delta = targetPoint - orbitCollider.transform.position;
+			var angle = Vector3.Angle(delta, orbitCollider.transform.forward);
 			if (orbitCollider.transform.InverseTransformPoint(targetPoint).x > 0)
 				angle = (360 - angle) % 360;
 			return angle;

@@ -44,9 +44,9 @@ namespace PRIVIVEX.SimTool.Simulation.Year {
 		/// clip.
 		/// </summary>
 		void onMonthUpdated() {
-			AudioClip temp = yearSimulation.simulationsController.window.currentSprite.labelAudio;
-			if ( temp != null && temp != currentAudio ) {
-				currentAudio = temp;
+			AudioClip newClip = yearSimulation.simulationsController.window.currentSprite.labelAudio;
+			if ( newClip != null && newClip != currentAudio ) {
+				currentAudio = newClip;
 				yearSimulation.simulationsController.CharacterTalk(currentAudio);
 				yearSimulation.simulationsController.window.imageLabel.gameObject.SetActive(true);
 			}
