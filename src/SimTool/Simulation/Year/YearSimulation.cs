@@ -60,7 +60,6 @@ namespace PRIVIVEX.SimTool.Simulation.Year {
 				simulationsController.window.counterPanelContainer.SetActive(false);
 
 				Zmanim.JewishCalendar.JewishCalendar jCal = new Zmanim.JewishCalendar.JewishCalendar();
-				Zmanim.JewishCalendar.JewishCalendar.JewishMonth currentMonth = jCal.GetJewishMonth(DateTime.Now);
 				if ( jCal.IsLeapYearFromDateTime(DateTime.Now) ) {
 					monthsInYear = 13;
 				} else {
