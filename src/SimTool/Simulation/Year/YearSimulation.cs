@@ -60,7 +60,6 @@ namespace PRIVIVEX.SimTool.Simulation.Year {
 				simulationsController.window.counterPanelContainer.SetActive(false);
 
 				Zmanim.JewishCalendar.JewishCalendar jCal = new Zmanim.JewishCalendar.JewishCalendar();
-				Zmanim.JewishCalendar.JewishCalendar.JewishMonth currentMonth = jCal.GetJewishMonth(DateTime.Now);
 				if ( jCal.IsLeapYearFromDateTime(DateTime.Now) ) {
 					monthsInYear = 13;
 				} else {
@@ -106,8 +105,8 @@ namespace PRIVIVEX.SimTool.Simulation.Year {
 				simulationsController.earthOrbitAnimator.Play("EarthPivotSunAnimation",-1,perc);
 			}
 
-			float raro = perc * (monthsInYear * 360);
-			simulationsController.monthOrbit.RotateToAngle(raro);
+			float moonAngle = perc * (monthsInYear * 360);
+			simulationsController.monthOrbit.RotateToAngle(moonAngle);
 
 			var f = simulationsController.dayAxis.transform.localEulerAngles;
 			f.z = perc * 131400;
