@@ -1,5 +1,4 @@
 using UnityEngine;
-using ViewRect = UnityEngine.Rect;
 using VacuumShaders.CurvedWorld;
 using DG.Tweening;
 using PRIVIVEX;

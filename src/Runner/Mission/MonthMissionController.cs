@@ -1,5 +1,4 @@
 using UnityEngine;
-using ViewRect = UnityEngine.Rect;
 using VacuumShaders.CurvedWorld;
 using PRIVIVEX;
 using PRIVIVEX.Character;
