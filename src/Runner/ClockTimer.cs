@@ -54,7 +54,7 @@ namespace PRIVIVEX.Runner
 			{
 				// Fraction of the sprite range: with 11 sprites, index 5 gives 0.5. A single
 				// sprite divides by zero.
-				return (float)currentIndex / (float)(tickSprites.Length - 1);
+				return (float)currentIndex / (tickSprites.Length - 1);
 			}
 			set
 			{
