@@ -77,8 +77,6 @@ namespace PRIVIVEX.Runner.World
 
 		public override MultiWeightedObjectPool GetPool()
 		{
-			Question q = world.gameController.questions.currentQuestion;
-
 			return world.gameController.missionController.collectiblesPool;
 		}
 

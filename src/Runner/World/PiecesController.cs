@@ -67,9 +67,7 @@ namespace PRIVIVEX.Runner.World
 
 		public BasePiece GenerateOneShot(string prefabId)
 		{
-			BasePiece bp = GetSinglePiece(prefabId);
-
-			return bp;
+			return GetSinglePiece(prefabId);
 		}
 
 		public void Generate()

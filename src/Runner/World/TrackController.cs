@@ -25,9 +25,7 @@ namespace PRIVIVEX.Runner.World
 		/// </summary>
 		public override float GetObjectSpacing(BasePiece piece)
 		{
-			TrackPiece p = piece.GetComponent<TrackPiece>();
-
-			return p.spacingOffset;
+			return piece.GetComponent<TrackPiece>().spacingOffset;
 		}
 
 		public void addHeader(Texture2D materialTexture)
