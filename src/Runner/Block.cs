@@ -160,40 +160,40 @@ namespace PRIVIVEX.Runner {
 
         public void createCollider(GameObject container) {
             BoxCollider bc = container.AddComponent<BoxCollider> ();
-            bool instructRight = false;
+            bool mirrored = false;
             // A container turned 180 degrees mirrors the lanes, so left and right swap to keep the
             // collider on the same world side.
             if (Mathf.RoundToInt (container.transform.localEulerAngles.y) == 180) {
-                instructRight = true;
+                mirrored = true;
             }
             // Cubes of 0.5 with centres at x ±1 and y 0.25, 1, 2 follow the lane spacing of
             // setPosition; only the bottom row is raised by half its height.
             Vector3 size = new Vector3 (0.5f, 0.5f, 0.5f);
-            float sizeY = size.y / 2;
-            float sizeX = size.x / 2;
+            float halfSizeY = size.y / 2;
+            float halfSizeX = size.x / 2;
             bc.size = size;
 
             Vector3 center = Vector3.zero;
             switch (horizontal) {
             case HLANE.LEFT:
-                    center.x = instructRight ? sizeX * 4: -(sizeX * 4);
+                    center.x = mirrored ? halfSizeX * 4: -(halfSizeX * 4);
                 break;
             case HLANE.MIDDLE:
                 center.x = 0;
                 break;
             case HLANE.RIGHT:
-                center.x = instructRight ? -(sizeX * 4) : sizeX * 4;
+                center.x = mirrored ? -(halfSizeX * 4) : halfSizeX * 4;
                 break;
             }
             switch (vertical) {
             case VLANE.BOTTOM:
-                center.y = sizeY;
+                center.y = halfSizeY;
                 break;
             case VLANE.MIDDLE:
-                center.y = sizeY * 4;
+                center.y = halfSizeY * 4;
                 break;
             case VLANE.TOP:
-                center.y = sizeY * 8;
+                center.y = halfSizeY * 8;
                 break;
             }
             bc.center = center;
