@@ -20,7 +20,7 @@ public class Rotator2D : MonoBehaviour {
 	float startTouchAngle;
 	bool isRotating;
 	
-	Vector3 mouseScreenPosition;
+	Vector3 screenPosition;
 	Vector3 eulerAngles;
 
 	Collider2D thisCollider;
@@ -36,7 +36,7 @@ public class Rotator2D : MonoBehaviour {
 	void Update () {
 		
 		if(Input.GetMouseButton(0) || Input.GetMouseButtonUp(0) || Input.GetMouseButtonDown(0)){
-			updateMousePosition();
+			updateScreenPosition();
 			
 			if(isRotating){
 				if(Input.GetMouseButton(0)){
@@ -78,13 +78,13 @@ public class Rotator2D : MonoBehaviour {
 		}
 	}
 	
-	private void updateMousePosition(){
+	private void updateScreenPosition(){
 		// Recomputed each frame because the object or camera may have moved.
-		mouseScreenPosition = targetCamera.WorldToScreenPoint(transform.position);
+		screenPosition = targetCamera.WorldToScreenPoint(transform.position);
 	}
 	
 	private float getMouseAngle(){
-		Vector3 mouseDiff = Input.mousePosition - mouseScreenPosition;
+		Vector3 mouseDiff = Input.mousePosition - screenPosition;
 		float touchAngle = Mathf.Atan2(mouseDiff.y, mouseDiff.x) * Mathf.Rad2Deg;  
 		// Atan2 gives -180..180; this maps it to 0..360.
 		if(touchAngle < 0){

@@ -15,7 +15,7 @@ namespace PRIVIVEX.SimTool.CalendarTool.Year {
 		private float baseAngle;
 		private float startTouchAngle;
 		private bool _isRotating;
-		private Vector3 mouseScreenPosition;
+		private Vector3 screenPosition;
 		private Vector3 eulerAngles;
 		private bool mightBeTap;
 		private CircleCollider2D circleCollider;
@@ -42,7 +42,7 @@ namespace PRIVIVEX.SimTool.CalendarTool.Year {
 
 		void Update() {
 			if (isRotating) {
-				updateMousePosition();
+				updateScreenPosition();
 				if (Input.GetMouseButtonUp(0)) { // ended rotation
 					isRotating = false;
 					if (mightBeTap && onTap != null) {
@@ -64,7 +64,7 @@ namespace PRIVIVEX.SimTool.CalendarTool.Year {
 		}
 
 		public void startRotation() {
-			updateMousePosition();
+			updateScreenPosition();
 			eulerAngles = transform.localEulerAngles;
 			startTouchAngle = getMouseAngle();
 			// For example, a pointer at 100 and a wheel at 40 give a base of 60. Dragging to 130
@@ -86,12 +86,12 @@ namespace PRIVIVEX.SimTool.CalendarTool.Year {
 			}
 		}
 
-		private void updateMousePosition() {
-			mouseScreenPosition = targetCamera.WorldToScreenPoint(transform.position);
+		private void updateScreenPosition() {
+			screenPosition = targetCamera.WorldToScreenPoint(transform.position);
 		}
 
 		private float getMouseAngle() {
-			Vector3 dif = Input.mousePosition - mouseScreenPosition;
+			Vector3 dif = Input.mousePosition - screenPosition;
 			float a = Mathf.Atan2(dif.y, dif.x) * Mathf.Rad2Deg;
 			// Atan2 yields -180 to 180. This maps it to 0 to 360, e.g. -90 becomes 270.
 			if (a < 0) {
