@@ -52,8 +52,7 @@ namespace Zmanim.JewishCalendar
 			SHIVA_ASAR_BETAMMUZ,
 			TISHA_BEAV,
 			TU_BEAV,
-			ROSH_CHODESH,
-			SHMINI_ATZERES = SHEMINI_ATZERES
+			ROSH_CHODESH
 		}
 
 		public JewishMonth GetJewishMonth(DateTime dt)

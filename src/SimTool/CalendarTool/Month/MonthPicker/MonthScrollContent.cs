@@ -466,7 +466,7 @@ namespace PRIVIVEX.SimTool.CalendarTool.Month.MonthPicker {
                     if (chag != null) {
 
                         // In Israel Shmini Atzeret takes the combined entry.
-                        if (chag.holiday == JewishCalendar.JewishHoliday.SHMINI_ATZERES && calendarTool.topNav.inIsraelToggle.selected) {
+                        if (chag.holiday == JewishCalendar.JewishHoliday.SHEMINI_ATZERES && calendarTool.topNav.inIsraelToggle.selected) {
                             chag = calendarTool.dateMedia.shminiAtzeretSimchatTorahIsrael;
                         }
 
