@@ -233,7 +233,7 @@ namespace PRIVIVEX
 					Debug.Log(positionStart + i);
 					// This writes into the stored JSON. With startPos 11, i = 2 gives "13".
 					lineData["pos"] = (positionStart + i).ToString();
-					line.isSelected = myIndex == i.ToString() ? true : false;
+					line.isSelected = myIndex == i.ToString();
 					line.SetData(lineData);
 					lineObj.transform.SetParent(scoresContainer.transform);
 					lineObj.transform.localScale = Vector3.one;

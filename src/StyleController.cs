@@ -209,7 +209,7 @@ namespace PRIVIVEX
 				setMeshToMaterialID(kidMeshRenderers.lowerTeeth, customMaterialStyles.FACE[styleIndexes.skin]);
 
 				//Skirt
-				kidMeshRenderers.skirt.gameObject.SetActive(styleIndexes.pants == 1 ? true : false);
+				kidMeshRenderers.skirt.gameObject.SetActive(styleIndexes.pants == 1);
 				//Shoes
 				setMeshToMaterialID(kidMeshRenderers.shoes, customMaterialStyles.SUIT[styleIndexes.shoes]);
 				//Helmet

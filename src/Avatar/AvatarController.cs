@@ -204,8 +204,8 @@ public class AvatarController : MonoBehaviour {
       Settings.Avatar.GetStyle(currentButton.style));
     // Each arrow is shown only when a step in its direction is possible, matching the bounds in
     // doNav.
-    arrowLeft.SetActive(bottomDots.current > 0 ? true : false);
-    arrowRight.SetActive(bottomDots.current < bottomDots.max - 1 ? true : false);
+    arrowLeft.SetActive(bottomDots.current > 0);
+    arrowRight.SetActive(bottomDots.current < bottomDots.max - 1);
   }
 
   public void SavePreferencesThenQuit() {

@@ -31,10 +31,10 @@ namespace PRIVIVEX.Runner
 			{
 				helpWindows.SetActive(true);
 
-				helpDay.SetActive((Globals.currentMission == MISSION.DAY) ? true : false);
-				helpWeek.SetActive((Globals.currentMission == MISSION.WEEK) ? true : false);
-				helpMonth.SetActive((Globals.currentMission == MISSION.MONTH) ? true : false);
-				helpYear.SetActive((Globals.currentMission == MISSION.YEAR) ? true : false);
+				helpDay.SetActive(Globals.currentMission == MISSION.DAY);
+				helpWeek.SetActive(Globals.currentMission == MISSION.WEEK);
+				helpMonth.SetActive(Globals.currentMission == MISSION.MONTH);
+				helpYear.SetActive(Globals.currentMission == MISSION.YEAR);
 
 			}
 		}

@@ -7,7 +7,7 @@ namespace PRIVIVEX.Utils
 		    public static bool GetRandom()
 		    {
 		        // Random.value lies in [0, 1], so this is true about half the time.
-		        return Random.value < 0.5f ? true : false;
+		        return Random.value < 0.5f;
 		    }
 	}
 }

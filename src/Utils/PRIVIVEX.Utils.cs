@@ -127,22 +127,22 @@ namespace PRIVIVEX.Utils
 
             public bool isNorth()
             {
-                return Vertical == Hemisphere.NORTH ? true : false;
+                return Vertical == Hemisphere.NORTH;
             }
 
             public bool isSouth()
             {
-                return Vertical == Hemisphere.SOUTH ? true : false;
+                return Vertical == Hemisphere.SOUTH;
             }
 
             public bool isEast()
             {
-                return Horizontal == Hemisphere.EAST ? true : false;
+                return Horizontal == Hemisphere.EAST;
             }
 
             public bool isWest()
             {
-                return Horizontal == Hemisphere.WEST ? true : false;
+                return Horizontal == Hemisphere.WEST;
             }
 
         }

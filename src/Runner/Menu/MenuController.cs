@@ -220,7 +220,7 @@ namespace PRIVIVEX.Runner.Menu {
 			} else {
 
 				// Toggles the power-up. Only switching it on is reported to analytics.
-				Globals.runnerActivatedPowerups[powerupType] = btn.state == MenuButton.STATE.UNLOCKED_ACTIVE ? false: true;
+				Globals.runnerActivatedPowerups[powerupType] = btn.state != MenuButton.STATE.UNLOCKED_ACTIVE;
 				if (Globals.runnerActivatedPowerups[powerupType] == true) {
 					string eventMessage = "RUNNER_POWERUP_ACTIVATED";
 					Dictionary<string, object> eventDetails = new Dictionary<string, object> {

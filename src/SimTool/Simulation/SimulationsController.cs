@@ -284,10 +284,10 @@ namespace PRIVIVEX.SimTool.Simulation {
 				currentSimulation.Cleanup();
 			}
 
-			daySimulation.gameObject.SetActive(Globals.currentMission == MISSION.DAY ? true : false);
-            weekSimulation.gameObject.SetActive(Globals.currentMission == MISSION.WEEK ? true : false);
-            monthSimulation.gameObject.SetActive(Globals.currentMission == MISSION.MONTH ? true : false);
-            yearSimulation.gameObject.SetActive(Globals.currentMission == MISSION.YEAR ? true : false);
+			daySimulation.gameObject.SetActive(Globals.currentMission == MISSION.DAY);
+            weekSimulation.gameObject.SetActive(Globals.currentMission == MISSION.WEEK);
+            monthSimulation.gameObject.SetActive(Globals.currentMission == MISSION.MONTH);
+            yearSimulation.gameObject.SetActive(Globals.currentMission == MISSION.YEAR);
 
 			string animationName = String.Empty;
 			switch(Globals.currentMission) {

@@ -269,7 +269,7 @@ namespace PRIVIVEX.SimTool.Simulation.Quiz {
                             bool[] result = new bool[starsList.Count];
                             bool allCorrect = true;
                             for (int i = 0; i < starsList.Count; i++) {
-								result[i] = (starsList[i].val == StarValue.CORRECT) ? true : false;
+								result[i] = (starsList[i].val == StarValue.CORRECT);
                                 if (result[i] == false) {
                                     allCorrect = false;
                                 }
